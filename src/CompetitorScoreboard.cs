@@ -1,0 +1,102 @@
+using game.services;
+using UnityEngine;
+using game.race;
+
+
+public class CompetitorScoreboard : MonoBehaviour {
+
+	//
+	// Public members
+	//
+
+	public bool isPlayer;
+
+	public UILabel competitorName;
+
+	public TimeLabel finalTime;
+
+	public UILabel bonusCount;
+
+	public GameObject[] onAvatarRight;
+
+	public RoundingTime[] leftColumn;
+
+	public RoundingTime[] rightColumn;
+
+	public BonusMalusAnimation bonusMalusAnimation;
+
+
+	//
+	// MonoBehaviour implementation
+	//
+
+
+	void Start () {
+		RaceService raceService = ServiceRepository.GetService<RaceService>();
+
+		if (raceService.raceFinished) {
+			Initialize();
+		} else {
+			ServiceRepository.GetService<RaceService>().raceFinishedEvent += Initialize;
+		}
+	}
+	
+	
+	void OnDestroy () {
+		ServiceRepository.GetService<RaceService>().raceFinishedEvent -= Initialize;
+	}
+	
+	
+	//
+	// Private methods
+	//
+	
+	private void Initialize () {
+		Race race = GameManager.instance.race;
+
+		bonusMalusAnimation.isPlayer = isPlayer;
+		
+		Competitor competitor = isPlayer ? GameManager.instance.player.competitor
+			: GameManager.instance.opponent.competitor;
+		
+		competitorName.text = competitor.officialName.ToUpper();
+		
+		InitializeRoundingTimes(race, competitor);
+		
+		CollectibleManager collectibleManager = FindObjectOfType(typeof(CollectibleManager)) as CollectibleManager;
+		
+		if (collectibleManager != null) {
+			bonusCount.text = collectibleManager.GetCollectedObjectCount(competitor) + "/" +
+				collectibleManager.totalCollectableObjectCount;
+		}
+	}
+	
+	
+	private void InitializeRoundingTimes (Race race, Competitor competitor) {
+		CompetitorData competitorData = race.referee.GetCompetitorData(competitor);
+		int lastCheckPointIndex = race.course.checkPoints.Count;
+		int lastBestTimeIndex = (lastCheckPointIndex - 1);
+
+		for (int i = 0; i < lastCheckPointIndex; i++) {
+			bool isLeftColumn = i < lastCheckPointIndex / 2f;
+			RoundingTime[] column = isLeftColumn ? leftColumn : rightColumn;
+			float? time = competitorData.GetCheckPointTime(i);
+			RoundingTime round = column[isLeftColumn ? i : i - (lastCheckPointIndex + 1) / 2];
+			round.SetRoundingTime(i, time);
+
+			if (i == lastBestTimeIndex) {
+				finalTime.time = time;
+			}
+		}
+	}
+	
+	
+	//
+	// Public methods
+	//
+	
+	public void AddAnimationsIn (AnimationLinker linker) {
+		bonusMalusAnimation.AddAnimationsIn(linker);
+		
+	}
+}

@@ -1,0 +1,106 @@
+using System.Linq;
+using UnityEngine;
+
+public class MenuButtonManager : MonoBehaviour
+{
+	private struct ForceDisabledButtonState
+	{
+		public bool disabledForced;
+		public bool enabled;
+	}
+
+	private MenuButton[] _buttons;
+	private ForceDisabledButtonState[] _originalButtonStates;
+	
+	
+	private void Start()
+	{
+		_buttons = GetComponentsInChildren<MenuButton>();
+		for (int i = 0; i < _buttons.Length; i++)
+		{
+			_buttons[i].clickedEvent += new System.Action<MenuButton>(OnButtonClicked);
+			_buttons[i].clickedAndAnimatedEvent += new System.Action<MenuButton>(OnButtonClickedAndAnimated);
+		}
+		_originalButtonStates = new ForceDisabledButtonState[_buttons.Length];
+	}
+	
+	
+	private void OnDestroy()
+	{
+		for (int i = 0; i < _buttons.Length; i++)
+		{
+			_buttons[i].clickedEvent -= new System.Action<MenuButton>(OnButtonClicked);
+			_buttons[i].clickedAndAnimatedEvent -= new System.Action<MenuButton>(OnButtonClickedAndAnimated);
+		}
+	}	
+		
+	
+	public void SetModal(GameObject modalNode, bool isModal)
+	{
+		ForceButtonsDisabled(isModal, modalNode.GetComponentsInChildren<MenuButton>());
+	}
+	
+	
+	public void ForceButtonsDisabled(bool disabled)
+	{
+		ForceButtonsDisabled(disabled, null);
+	}
+	
+	
+	private void OnButtonClicked(MenuButton button)
+	{
+		ForceButtonsDisabled(true);
+	}
+	
+	
+	private void OnButtonClickedAndAnimated(MenuButton button)
+	{
+		button.collider.enabled = true;
+		ForceButtonsDisabled(false);
+	}
+	
+	
+	private void ForceButtonsDisabled(bool disabled, MenuButton[] excludedButtons)
+	{
+		bool useExcludedButtons = excludedButtons != null;
+		
+		for (int i = 0; i < _buttons.Length; i++)
+		{
+			MenuButton button = _buttons[i];
+			if (UnityObjectHelper.IsDestroyed(button))
+			{
+				continue;
+			}
+			
+			ForceDisabledButtonState state = _originalButtonStates[i];
+			if (!useExcludedButtons || !excludedButtons.Contains(button))
+			{
+				if (disabled)
+				{
+					if (!state.disabledForced)
+					{
+						state.enabled = button.collider.enabled;
+						state.disabledForced = true;						
+						button.collider.enabled = false;
+					}
+				}
+				else
+				{
+					if (state.disabledForced)
+					{
+						button.collider.enabled = state.enabled;
+						state.disabledForced = false;
+					}
+				}
+			}
+			else
+			{
+				if (state.disabledForced)
+				{
+					state.enabled = button.collider.enabled;
+				}
+			}
+			_originalButtonStates[i] = state;
+		}
+	}
+}

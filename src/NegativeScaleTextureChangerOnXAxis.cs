@@ -1,0 +1,33 @@
+/*
+ * Mirrors the material's texture horizontally whenever the object's world scale gains or loses a
+ * negative axis, tracking the last state so it flips only on a change.
+ */
+using UnityEngine;
+
+[RequireComponent(typeof(MeshRenderer))]
+public class NegativeScaleTextureChangerOnXAxis : MonoBehaviour {
+	private bool _hasNegativeScaleComponent;
+	private Material _meshRendererMaterial;
+	
+	void Awake() {
+		_hasNegativeScaleComponent = HasNegativeScaleComponent();
+		// Reading material gives this renderer its own material copy, so the flip doesn't reach
+		// other objects that share it.
+		_meshRendererMaterial = GetComponent<MeshRenderer>().material;
+	}
+	
+	void LateUpdate () {
+		bool hasNegativeScaleComponent = HasNegativeScaleComponent();
+		if(_hasNegativeScaleComponent != hasNegativeScaleComponent) {
+			Vector2 mainTextureScale = _meshRendererMaterial.mainTextureScale;
+			_meshRendererMaterial.mainTextureScale = new Vector2(-mainTextureScale.x, mainTextureScale.y);
+			_hasNegativeScaleComponent = hasNegativeScaleComponent;
+		}
+	}
+	
+	private bool HasNegativeScaleComponent() {
+		Vector3 lossyScale = transform.lossyScale;
+		// Any negative axis counts, so two negative axes still read as negative.
+		return lossyScale.x < 0f || lossyScale.y < 0f || lossyScale.z < 0f;
+	}
+}
