@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using game.services;
 
 public class GameInstructionsMenu : MonoBehaviour {

@@ -33,8 +33,8 @@ public class Gate : CheckPoint
   {
     switch (allowedDirection)
     {
-      case AllowedDirection.EnterIn  : return (mark == leftMark) ? Winding.CounterClockwise : Winding.Clockwise;
-      case AllowedDirection.ExitFrom : return (mark == leftMark) ? Winding.Clockwise : Winding.CounterClockwise;
+      case AllowedDirection.EnterIn  : return (mark == leftMark) ? Winding.Clockwise : Winding.CounterClockwise;
+      case AllowedDirection.ExitFrom : return (mark == leftMark) ? Winding.CounterClockwise : Winding.Clockwise;
       default                        : return Winding.Both;
     }
   }

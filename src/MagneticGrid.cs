@@ -251,10 +251,8 @@ public class MagneticGrid : MonoBehaviour
     {
         // Position y
         float offset = Mathf.Abs(_containerCenter.x - item.transform.position.x);
-        Vector3 position = _itemsPositions[item];
-        position.y += yPositionCurve.Evaluate(offset / yPositionCurveApplicationWidth);
-        // Replaces the whole local position with the one recorded in Awake, raised in y by the
-        // curve value.
+        Vector3 position = item.transform.localPosition;
+        position.y = _itemsPositions[item].y + yPositionCurve.Evaluate(offset / yPositionCurveApplicationWidth);
         item.transform.localPosition = position;
     }
 

@@ -7,20 +7,12 @@ using game.race.checkpoint.validation;
 using game.race.gameplay;
 using game.services;
 
+namespace game.race;
+
 //-----------------------------------------------------------------------
 
-public class Referee : MonoBehaviour
+public partial class Referee : MonoBehaviour
 {
-  [Serializable]
-  public class PenaltySettings
-  {
-    public GameObject penaltyPlumePrefab;
-    public float hitMarkPenaltyDuration;
-    public float hitCompetitorPenaltyDuration;
-    public float hitTerrainPenaltyDuration;
-    public float minTimeBetweenTwoIdenticalPenalties;
-  }
-
   public PenaltySettings penaltySettings;
   public float raceEndDelayAfterPlayerFinished;
 

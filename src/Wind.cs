@@ -129,7 +129,7 @@ public class Wind : MonoBehaviour
 		{
 			Vector3 bias = UnityEngine.Random.insideUnitSphere;
 			_startRotation = transform.rotation;
-			_targetRotation = _startRotation * Quaternion.Euler(Vector3.Scale(bias, maxDirectionBias));
+			_targetRotation = _baseRotation * Quaternion.Euler(Vector3.Scale(bias, maxDirectionBias));
 			_lastDirectionChangeTime = currentTime;
 			timeElapsed %= directionChangePeriod;
 		}

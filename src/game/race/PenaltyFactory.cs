@@ -24,7 +24,7 @@ namespace game.race {
 			var mark = hitObject.GetComponent<Mark>();
 			if (mark == null) mark = hitObject.GetComponentInParents<Mark>();
 			if (mark == null) return null;
-			return new Penalty(competitor, mark, _penaltySettings.hitTerrainPenaltyDuration, raceTime);
+			return new Penalty(competitor, mark, _penaltySettings.hitMarkPenaltyDuration, raceTime);
 		}
 
 		Penalty GetHitTerrainPenalty(Competitor competitor, GameObject hitObject, float raceTime) {
@@ -72,7 +72,7 @@ namespace game.race {
 		Competitor GetLeewardCompetitor(Competitor competitorA, Competitor competitorB, Wind wind) {
 			var leewardAxis = competitorB.transform.position - competitorA.transform.position;
 			var dot = Vector3.Dot(leewardAxis, wind.transform.forward);
-			return dot > 0 ? competitorA : competitorB;
+			return dot > 0 ? competitorB : competitorA;
 		}
 
 		Competitor GetAheadCompetitor(Competitor competitorA, Competitor competitorB, Wind wind) {

@@ -5,7 +5,12 @@ namespace game.race {
 		[System.Serializable]
 		public class PenaltySettings {
 			/// <summary>
-			/// The duration in seconds of the penalty taken when hitting static obstacles like scenery and walls, or marks.
+			/// The duration in seconds of the penalty taken when hitting a mark.
+			/// </summary>
+			public float hitMarkPenaltyDuration;
+
+			/// <summary>
+			/// The duration in seconds of the penalty taken when hitting static obstacles like scenery and walls.
 			/// </summary>
 			public float hitTerrainPenaltyDuration;
 
@@ -22,7 +27,7 @@ namespace game.race {
 			/// <summary>
 			/// Prefab of the message displayed just above the competitor when he takes a penalty.
 			/// </summary>
-			public PlumeResizer penaltyPlumePrefab;
+			public GameObject penaltyPlumePrefab;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using game.services.social;
 
 namespace game.services
 {

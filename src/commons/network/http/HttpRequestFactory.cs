@@ -5,7 +5,7 @@ namespace commons.network.http
 {
 	public class HttpRequestFactory
 	{
-		public HttpRequest CreateRequest(string url, NetworkResponseHandler handler, bool useCache)
+		public virtual HttpRequest CreateRequest(string url, NetworkResponseHandler handler, bool useCache)
 		{
 			return new HttpRequest(url, handler, useCache);
 		}

@@ -6,7 +6,7 @@ namespace unity.uCommons.network.http {
 	internal class UnityHttpRequestFactory : HttpRequestFactory {
 		
 		#region commons.network.http.HttpRequestFactory implementation
-		public HttpRequest CreateRequest (string url, NetworkResponseHandler responseHandler, bool useCache)
+		public override HttpRequest CreateRequest (string url, NetworkResponseHandler responseHandler, bool useCache)
 		{
 			return new WWWHttpRequest(url,responseHandler,useCache);
 		}

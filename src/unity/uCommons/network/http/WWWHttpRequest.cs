@@ -8,7 +8,8 @@ using game.services;
 
 
 namespace unity.uCommons.network.http {
-	internal class WWWHttpRequest : LoggableMixin, HttpRequest, Updatable {
+	internal class WWWHttpRequest : HttpRequest, Updatable {
+		private readonly Logger logger = LoggerManager.GetLogger(typeof(WWWHttpRequest));
 		
 		private static readonly WWWCache _cache = new WWWCache();
 		
@@ -16,7 +17,7 @@ namespace unity.uCommons.network.http {
 		private string _url;
 		private WWW _request;
 		
-		internal WWWHttpRequest(string url, NetworkResponseHandler responseHandler, bool useCache) {
+		internal WWWHttpRequest(string url, NetworkResponseHandler responseHandler, bool useCache) : base(url, responseHandler, useCache) {
 			_url = url;
 			_responseHandler = responseHandler;
 			
@@ -29,7 +30,7 @@ namespace unity.uCommons.network.http {
 			}
 		}
 		
-		public void Start() {
+		public override void Start() {
 			logger.Debug("sending request : " + _url);
 			_request = new WWW(_url);
 			

@@ -5,6 +5,15 @@ using utils;
 
 namespace game.ai.behaviour.sailing.checkpoint.heading {
 
+/// <summary>
+/// Where the skipper heads for a checkpoint: the ideal position is the mark's, the targeted one is
+/// offset from it to the side the mark is passed on.
+/// </summary>
+public interface TargetedPositionComputer {
+	Vector3 GetIdealPosition ();
+	Vector3 GetTargetedPosition (Vector3 idealPosition);
+}
+
 public class GateTargetedPositionComputer : TargetedPositionComputer {
 
 	private readonly Gate _gate;

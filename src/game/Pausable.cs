@@ -1,0 +1,10 @@
+/*
+ * Something PauseService freezes and resumes.
+ */
+namespace game
+{
+    public interface Pausable
+    {
+        void SetPaused(bool paused);
+    }
+}
