@@ -5,7 +5,8 @@
 //   Step()                     one frame: Start for behaviours not started yet; for each fixed step due,
 //                              FixedUpdate then Physics.Simulate(Time.fixedDeltaTime); Update; coroutines;
 //                              LateUpdate; OnGUI once per key event of the frame and once for Repaint;
-//                              then the destructions due.
+//                              then the destructions due. An exception in a message is logged (Debug.LogException)
+//                              and the frame goes on, as in Unity.
 //   Run(float seconds)         steps frames for that long (stops early once Application.Quit was called).
 //   Reset()                    destroys every object; time and frame count back to 0; clears input, coroutines,
 //                              quitRequested, openedUrls and the PlayerPrefs read from the file; platform,
@@ -14,8 +15,8 @@
 //   frameStep                  seconds per frame (default 0.02); Time.fixedDeltaTime is the fixed step (0.02).
 //   levels                     level name -> code that builds the level (Application.LoadLevel...).
 //   resources                  name -> object that Resources.Load returns.
-//   SetKey(KeyCode, bool down) presses or releases a key; GetKeyDown/GetKeyUp and the KeyDown/KeyUp OnGUI
-//                              events come on the next frame only.
+//   SetKey(KeyCode, bool down) presses or releases a key; GetKeyDown/GetKeyUp answer true, and OnGUI gets its
+//                              KeyDown/KeyUp event, until the end of the next frame only.
 //   BindAxis(axis, negative, positive)  Input.GetAxis(axis) is -1, 0 or 1 from the keys held.
 //   SetTouches(params Touch[]) the fingers on the screen (Touch has settable position and phase); after a
 //                              frame Began and Moved fingers become Stationary, Ended and Canceled ones are lifted.

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's GameObject: a named, tagged node of the scene holding a Transform
-// and components; activity (activeSelf, activeInHierarchy), AddComponent with [RequireComponent],
+// and components; activity (active, SetActive, activeInHierarchy), AddComponent with [RequireComponent],
 // component searches, the scene searches by name and tag, and messages.
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 // Stands in for the Unity engine's input: Input (keys, axes, touches) read from the device that the
 // host feeds through EngineHost (SetKey, BindAxis, SetTouches), KeyCode, Touch, TouchPhase, and the
 // GUI event (Event, EventType) that EngineHost.Step sets for OnGUI.
-using System.Collections.Generic;
-
 namespace UnityEngine {
 	public enum KeyCode {
 		None = 0,

@@ -1,4 +1,5 @@
-// Stands in for the Unity engine's WWW: a real HTTP GET run in the background. Once isDone, bytes and
+// Stands in for the Unity engine's WWW: a real HTTP GET, waited for in the constructor so that runs
+// repeat exactly (the answer is there on the next frame, as on a fast network). Once isDone, bytes and
 // text hold the body, responseHeaders the headers (names upper-cased) and a "STATUS" line such as
 // "HTTP/1.1 200 OK", error the failure ("404 Not Found", or the connection's error). A coroutine may
 // yield it.
@@ -15,7 +16,7 @@ namespace UnityEngine {
 		private volatile bool _done;
 
 		public WWW(string url) {
-			Task.Run(() => Get(url));
+			Task.Run(() => Get(url)).Wait();
 		}
 
 		public bool isDone {
