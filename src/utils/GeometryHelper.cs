@@ -14,7 +14,7 @@ namespace utils {
 		/// A square with a corner at <paramref name="origin"/> and the opposite one at origin + vector, across up.
 		/// </summary>
 		public static Geometry CreateSquare(Vector3 origin, Vector3 vector, Vector3 up) {
-			return new Rectangle(origin, vector, Quaternion.AngleAxis(45, up) * vector);
+			return new Rectangle(origin, vector, Quaternion.AngleAxis(-45, up) * vector);
 		}
 
 		/// <summary>

@@ -47,7 +47,7 @@ namespace geometry.vector {
 		}
 
 		public Vector3[] CreateTriangleStrip() {
-			var smallArcsCount = Mathf.Max(1, Mathf.Abs(Mathf.CeilToInt(angle / maxAngleError)));
+			var smallArcsCount = GetSmallArcsCount(angle);
 			var strip = new Vector3[2 * (smallArcsCount + 1)];
 
 			var radius = (start - center).magnitude;
@@ -70,7 +70,7 @@ namespace geometry.vector {
 		}
 
 		public Vector2[] CreateUVs() {
-			var smallArcsCount = Mathf.Max(1, Mathf.Abs(Mathf.CeilToInt(angle / maxAngleError)));
+			var smallArcsCount = GetSmallArcsCount(angle);
 			var valuesPerStep = (_maxUV.y - _minUV.y) / smallArcsCount;
 
 			var uv = new Vector2[2 * (smallArcsCount + 1)];
@@ -84,6 +84,11 @@ namespace geometry.vector {
 			return uv;
 		}
 
+		// The same count for the whole arc as for its quarter turns: a float error above a whole number of small arcs adds none
+		private int GetSmallArcsCount(float arcAngle) {
+			return Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(arcAngle) / maxAngleError - 1e-4f));
+		}
+
 		public Vector3 getTangent(Vector3 location) {
 			return Mathf.Sign(angle) * Vector3.Cross(location - center, up).normalized;
 		}
@@ -91,7 +96,7 @@ namespace geometry.vector {
 		private void EmitSmallArc(Vector3[] strip, ref int vertexIndex,
 			Vector3 start, Vector3 end, float angleCourse, bool emitLast
 		) {
-			var smallArcsCount = Mathf.Max(1, Mathf.Abs(Mathf.CeilToInt(angleCourse / maxAngleError)));
+			var smallArcsCount = GetSmallArcsCount(angleCourse);
 
 			var angleStep = Mathf.Abs(angleCourse / smallArcsCount);
 			var angleSign = Mathf.Sign(angleCourse);

@@ -31,9 +31,10 @@ namespace geometry.vector {
 				if (geomCreationResult.Length > 0) {
 					elements.Add(elements[elements.Count - 1]);
 					// Make the triangle strip oriented the same direction
-					if (geomCreationResult.Length % 2 == 0) {
-						elements.Add(geomCreationResult[0]);
+					if (elements.Count % 2 == 0) {
+						elements.Add(elements[elements.Count - 1]);
 					}
+					elements.Add(geomCreationResult[0]);
 					elements.AddRange(geomCreationResult);
 				}
 			}
