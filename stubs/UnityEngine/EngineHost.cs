@@ -199,7 +199,12 @@ namespace UnityEngine {
 			if (obj is null || obj._destroyed) return;
 			if (obj is GameObject go) {
 				foreach (Transform child in go.transform._children.ToArray()) Kill(child.gameObject);
-				foreach (Component c in go._components.ToArray()) {
+				// OnDisable and OnDestroy of every component first, while they can still find each other.
+				Component[] components = go._components.ToArray();
+				foreach (Component c in components) {
+					if (c is Behaviour b) Farewell(b);
+				}
+				foreach (Component c in components) {
 					if (!(c is Transform)) Kill(c);
 				}
 				go.transform._parent?._children.Remove(go.transform);
@@ -207,16 +212,21 @@ namespace UnityEngine {
 				_objects.Remove(go);
 			} else if (obj is Component c) {
 				if (c is Transform) return;
-				if (c is Behaviour b) {
-					if (b._onEnabled) {
-						b._onEnabled = false;
-						Invoke(b, "OnDisable", null, true);
-					}
-					if (b._awoken) Invoke(b, "OnDestroy", null, true);
-				}
+				if (c is Behaviour b) Farewell(b);
 				c.gameObject._components.Remove(c);
 			}
 			obj._destroyed = true;
+		}
+
+		private static void Farewell(Behaviour b) {
+			if (b._onEnabled) {
+				b._onEnabled = false;
+				Invoke(b, "OnDisable", null, true);
+			}
+			if (b._awoken) {
+				b._awoken = false;
+				Invoke(b, "OnDestroy", null, true);
+			}
 		}
 
 		// Calls the message method of that name declared on the component's class or a base class, public

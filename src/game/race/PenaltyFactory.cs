@@ -24,7 +24,7 @@ namespace game.race {
 			var mark = hitObject.GetComponent<Mark>();
 			if (mark == null) mark = hitObject.GetComponentInParents<Mark>();
 			if (mark == null) return null;
-			return new Penalty(competitor, mark, _penaltySettings.hitMarkPenaltyDuration, raceTime);
+			return new Penalty(competitor, mark, _penaltySettings.hitTerrainPenaltyDuration, raceTime);
 		}
 
 		Penalty GetHitTerrainPenalty(Competitor competitor, GameObject hitObject, float raceTime) {

@@ -4,13 +4,10 @@ namespace game.race {
 	public partial class Referee {
 		[System.Serializable]
 		public class PenaltySettings {
-			/// <summary>
-			/// The duration in seconds of the penalty taken when hitting a mark.
-			/// </summary>
 			public float hitMarkPenaltyDuration;
 
 			/// <summary>
-			/// The duration in seconds of the penalty taken when hitting static obstacles like scenery and walls.
+			/// The duration in seconds of the penalty taken when hitting static obstacles like scenery and walls, or marks.
 			/// </summary>
 			public float hitTerrainPenaltyDuration;
 
