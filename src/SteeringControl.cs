@@ -30,7 +30,7 @@ public class SteeringControl : MonoBehaviour {
 		player.steeringStoppedEvent += OnSteeringStopped;
 	}
 
-	void Destroy() {
+	void OnDestroy() {
 		var player = GameManager.instance.player;
 		player.steeringStartedEvent -= OnSteeringStarted;
 		player.steeringChangedEvent -= OnSteeringChanged;

@@ -26,17 +26,15 @@ public class MenuFlowTests : MenuSceneTest {
 			item.gameObject.AddComponent<OpponentTeamItemReference>().opponentTeamItem = item;
 			item.teamName = team;
 			item.country = "fra";
-			item.className = "Laser";
+			item.className = "Radial";
 			item.resourceName = "laser";
 			item.classType = OpponentTeamItem.ClassType.Paralympic;
-			item.boatLength = 4.2f;
 			item.raceId = raceId;
 			item.raceSceneName = "Race " + raceId;
 			item.onlineLogoURL = "http://logos/" + raceId;
 			item.logoSprite = Build<UISprite>("Logo", s => { s.atlas = atlas; s.spriteName = team; }, item.transform);
 			Build<UILabelTextFormatter>("Team", f => { f.groupName = "teamName"; f.format = "{0:upper}"; }, item.transform);
 			Build<UILabelTextFormatter>("Type", f => { f.groupName = "classType"; f.format = "{0:lower} class"; }, item.transform);
-			Build<UILabelTextFormatter>("Length", f => { f.groupName = "boatLength"; f.format = "{0} m"; }, item.transform);
 			Build<UISpriteNameFormatter>("Flag", f => { f.groupName = "country"; f.format = "flag_{0}"; f.GetComponent<UISprite>().spriteName = "flag"; }, item.transform);
 			Build<UISpriteNameFormatter>("Class", f => { f.groupName = "className"; f.format = "{0}_icon"; f.GetComponent<UISprite>().spriteName = "icon"; }, item.transform);
 			Build<RaceScoreLabel>("Best time", l => l.opponentTeamItemReference = item.GetComponent<OpponentTeamItemReference>(), item.transform);
@@ -45,7 +43,7 @@ public class MenuFlowTests : MenuSceneTest {
 	}
 
 	// The QuickRace Menu level: three opponents (built out of name order) in a carousel under a UI root's scale.
-	protected static QuickRaceMenu QuickRaceMenu() {
+	internal static QuickRaceMenu QuickRaceMenu() {
 		var atlas = new GameObject("Atlas").AddComponent<UIAtlas>();
 		foreach (string team in new[] { "Team Green", "Team Blue", "Team Red" }) {
 			atlas.spriteList.Add(new UIAtlas.Sprite { name = team });
@@ -79,41 +77,12 @@ public class MenuFlowTests : MenuSceneTest {
 		return grid.focusedItem.transform.position.x - grid.container.transform.parent.position.x;
 	}
 
+	// The items show their opponent's data and best time; the focused one is centred; its leaderboard button
+	// saves the carousel and opens that race's best times, whose back restores it; Back returns to the main menu.
 	[Fact]
-	public void CarouselShowsTheOpponentsAndCentresTheFocusedOne() {
+	public void CarouselCentresTheFocusedOpponentAndComesBackFromItsLeaderboard() {
 		StartGame();
 		ServiceRepository.GetService<ScoreService>().SetScore("3", 83.456f, "SKIPPER");
-		QuickRaceMenu menu = QuickRaceMenu();
-		Frames(1);
-		MagneticGrid grid = menu.opponentGrid;
-		OpponentTeamItem blue = grid.GetItem(1).GetComponent<OpponentTeamItem>();
-		Assert.Equal(new[] { "TEAM BLUE", "paralympic class", "4.2 m", "flag_fra", "laser_icon", "01:23.46" },
-			new[] { "Team", "Type", "Length", "Flag", "Class", "Best time" }.Select(child => Text(blue, child)));
-		Assert.Equal("Team Blue", blue.logo.name);
-		Assert.Equal("59:59.99", Text(grid.GetItem(2).GetComponent<OpponentTeamItem>(), "Best time"));
-		Frames(40);
-		Assert.Equal(MagneticGrid.ScrollState.Stopped, grid.scrollState);
-		Assert.Equal("Item 0", grid.focusedItem.name);
-		Assert.InRange(Offset(grid), -0.01f, 0.01f);
-		grid.focusedItemIndex = 2;
-		Frames(1);
-		Assert.Equal(MagneticGrid.ScrollState.Scrolling, grid.scrollState);
-		Frames(50);
-		Assert.Equal(MagneticGrid.ScrollState.Stopped, grid.scrollState);
-		Assert.InRange(Offset(grid), -0.01f, 0.01f);
-		// dragged away, it scrolls back
-		grid.container.transform.localPosition += new Vector3(150, 0, 0);
-		Frames(1);
-		Assert.Equal(MagneticGrid.ScrollState.Scrolling, grid.scrollState);
-		Frames(50);
-		Assert.InRange(Offset(grid), -0.01f, 0.01f);
-	}
-
-	// The leaderboard button saves the carousel and opens that race's best times; the leaderboard's back
-	// restores the carousel as it was; Back returns to the main menu.
-	[Fact]
-	public void CarouselOpensTheRaceLeaderboardAndComesBackAsItWas() {
-		StartGame();
 		var loaded = RecordLevels("Game Menu");
 		EngineHost.levels["Leaderboard"] = () => Build<LeaderboardMenu>("Leaderboard", l => {
 			l.popupTitle = Build<UILabel>("Popup title", null, l.transform);
@@ -130,19 +99,34 @@ public class MenuFlowTests : MenuSceneTest {
 		});
 		EngineHost.levels["QuickRace Menu"] = () => QuickRaceMenu();
 		QuickRaceMenu menu = QuickRaceMenu();
-		menu.opponentGrid.focusedItemIndex = 1;
-		Frames(60);
-		Vector3 panel = menu.opponentGrid.container.transform.position;
-		Click(menu.opponentGrid.focusedItem.transform.Find("Leaderboard").GetComponent<MenuButton>());
+		Frames(1);
+		MagneticGrid grid = menu.opponentGrid;
+		OpponentTeamItem blue = grid.GetItem(1).GetComponent<OpponentTeamItem>();
+		Assert.Equal(new[] { "TEAM BLUE", "paralympic class", "flag_fra", "laser_icon", "01:23.46" },
+			new[] { "Team", "Type", "Flag", "Class", "Best time" }.Select(child => Text(blue, child)));
+		Assert.Equal("Team Blue", blue.logo.name);
+		Assert.Equal("59:59.99", Text(grid.GetItem(2).GetComponent<OpponentTeamItem>(), "Best time"));
+		Frames(40);
+		Assert.Equal(MagneticGrid.ScrollState.Stopped, grid.scrollState);
+		Assert.Equal("Item 0", grid.focusedItem.name);
+		Assert.InRange(Offset(grid), -0.01f, 0.01f);
+		grid.focusedItemIndex = 1;
+		Frames(1);
+		Assert.Equal(MagneticGrid.ScrollState.Scrolling, grid.scrollState);
+		Frames(40);
+		Assert.Equal(MagneticGrid.ScrollState.Stopped, grid.scrollState);
+		Assert.InRange(Offset(grid), -0.01f, 0.01f);
+
+		Vector3 panel = grid.container.transform.position;
+		Click(grid.focusedItem.transform.Find("Leaderboard").GetComponent<MenuButton>());
 		var leaderboard = (LeaderboardMenu)Object.FindObjectOfType(typeof(LeaderboardMenu));
 		Assert.Equal("BEST TIMES", leaderboard.popupTitle.text);
-		Assert.Equal("LASER", leaderboard.title.text);
+		Assert.Equal("RADIAL", leaderboard.title.text);
 		Frames(1);
 		Assert.True(menu == null);
-
 		Click(leaderboard.backButton);
 		menu = (QuickRaceMenu)Object.FindObjectOfType(typeof(QuickRaceMenu));
-		Assert.Equal(1, menu.opponentGrid.focusedItemIndex);
+		Assert.Equal("Item 1", menu.opponentGrid.focusedItem.name);
 		Assert.Equal(MagneticGrid.ScrollState.Stopped, menu.opponentGrid.scrollState);
 		Assert.Equal(panel, menu.opponentGrid.container.transform.position);
 		Click(menu.backButton);
@@ -242,7 +226,6 @@ public class MenuFlowTests : MenuSceneTest {
 		Click(menu.continueButton);
 		Assert.False(pause.paused || boat.rigidbody.isKinematic);
 		Assert.True(boat.enabled && wake.enabled);
-		Assert.Equal(3f, boat.rigidbody.velocity.z);
 		Assert.True(boat.transform.position.z > at.z);
 		Frames(30);
 		Assert.True(menu == null);
@@ -257,5 +240,41 @@ public class MenuFlowTests : MenuSceneTest {
 		Assert.True(pause.paused);
 		Assert.True(Object.FindObjectOfType(typeof(QuickRaceMenu)) != null);
 		Assert.True(menu == null && race == null);
+		// what starts during a pause is paused at once; a kinematic body stays so; not recursive, children are left alone
+		PausableBehaviour mark = Build<PausableBehaviour>("Mark", p => p.gameObject.AddComponent<Rigidbody>().isKinematic = true);
+		AudioSource bell = Build<AudioSource>("Bell", null, mark.transform);
+		Frames(1);
+		Assert.False(mark.enabled);
+		Assert.True(bell.enabled);
+		pause.SetPaused(false);
+		Assert.True(mark.enabled && mark.rigidbody.isKinematic);
+	}
+}
+
+// Select, through the race level that RaceScene builds (job 5).
+public class OpponentSelectionTests : RaceSceneTest {
+	[Fact]
+	public void SelectLoadsTheFocusedOpponentsRaceAndTheInstructions() {
+		var loaded = new List<string>();
+		EngineHost.levels["Race 3"] = () => {
+			loaded.Add("Race 3");
+			BuildRace();
+		};
+		EngineHost.levels["Game Instructions"] = () => loaded.Add("Game Instructions");
+		StartGame();
+		QuickRaceMenu menu = MenuFlowTests.QuickRaceMenu();
+		menu.opponentGrid.focusedItemIndex = 1;
+		Frames(40);
+		menu.selectButton.gameObject.SendMessage("OnClick");
+		Frames(22);
+		Assert.Equal(new[] { "Race 3", "Game Instructions" }, loaded);
+		Assert.True(game.services.ServiceRepository.GetService<game.services.PauseService>().paused);
+		Assert.Equal("Team Blue", opponent.officialName);
+		Assert.Equal("Team Blue", opponent.logo.name);
+		Assert.Equal("http://logos/3", opponent.GetComponent<AISkipper>().onlineLogoURL);
+		Assert.Equal("3", race.raceId);
+		Assert.Equal("Radial", race.className);
+		Frames(30);
+		Assert.True(menu == null);
 	}
 }

@@ -6,7 +6,7 @@
 //                       -> finish line (z 12, crossed toward +z); player boat (Player) at (-20, 0, -10) heading +x,
 //                       opponent (AISkipper) at (0, 0, -18) heading +x; both with PenaltyTrigger and PlumeEmitter;
 //                       Race, Course, Referee (penalties: mark 5 s, terrain 3 s, boat 10 s, 2 s apart; race end
-//                       2 s after the player finished), CollectibleManager with one bonus (-5 s) at (0, 0, 30),
+//                       2 s after the player finished), CollectibleManager with one bonus (-5 s) at (3, 0, 30),
 //                       GameManager (speed factor 1, start immediately), main and HUD cameras (plumes go under
 //                       hudCamera). Fill EngineHost.levels ("HUD", "Logo", "Race Report") before, if a test needs them.
 //   Sail(boat, points)  moves the boat (made kinematic) toward each point in turn, 1 m per frame, facing its way.
@@ -61,7 +61,7 @@ public abstract class RaceSceneTest : GameTest {
 		right = Mark(checkPoint.name + " right", p + new Vector3(halfWidth, 0, 0), checkPoint.transform);
 	}
 
-	Competitor Boat(string name, Vector3 position, float heading, GameObject plumePrefab) {
+	Competitor Boat(string name, Vector3 position, float heading) {
 		var go = Node(name, position, heading);
 		go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1, 4);
 		var boat = go.AddComponent<Competitor>();
@@ -69,7 +69,7 @@ public abstract class RaceSceneTest : GameTest {
 		boat.stem.SetActive(true);
 		go.GetComponent<Polar>().Reset();
 		var rudder = go.GetComponent<Rudder>();
-		rudder.maxAngle = AnimationCurve.Linear(0, 30, 100, 30);
+		rudder.maxAngle = AnimationCurve.Linear(0, 45, 20, 25);
 		rudder.relativePosition = new Vector3(0, -0.5f, -2f);
 		rudder.liftCoeff = 20;
 		var body = go.GetComponent<Rigidbody>();
@@ -146,9 +146,9 @@ public abstract class RaceSceneTest : GameTest {
 		race.raceId = "1";
 		race.className = "Laser";
 
-		player = Boat("Player", new Vector3(-20, 0, -10), 90, plume);
+		player = Boat("Player", new Vector3(-20, 0, -10), 90);
 		player.gameObject.AddComponent<Player>();
-		opponent = Boat("Opponent", new Vector3(0, 0, -18), 90, plume);
+		opponent = Boat("Opponent", new Vector3(0, 0, -18), 90);
 		opponent.officialName = "Opponent";
 		opponent.gameObject.AddComponent<AISkipper>().skillSettings = new AISkipper.SkillSettings { steeringTime = 0.125f,
 			secureDistanceToOpponentsThreshold = 10, unsecureDistanceToOpponentsThreshold = 15, minDistanceToMark = 0.5f, maneuveringDistance = 5 };
@@ -157,7 +157,7 @@ public abstract class RaceSceneTest : GameTest {
 		var collectibleNode = Node("Collectibles", Vector3.zero);
 		collectibles = collectibleNode.AddComponent<CollectibleManager>();
 		collectibles.plumePrefab = plume;
-		var bonusNode = Node("Bonus", new Vector3(0, 0, 30), 0, collectibleNode.transform);
+		var bonusNode = Node("Bonus", new Vector3(3, 0, 30), 0, collectibleNode.transform);
 		bonusNode.SetActive(true);
 		bonusNode.AddComponent<BoxCollider>().isTrigger = true;
 		bonus = bonusNode.AddComponent<Collectible>();
@@ -189,7 +189,7 @@ public abstract class RaceSceneTest : GameTest {
 	// Below the start line, through it and the gate, round the gate's left mark, down past the pass-by buoy
 	// on its port side, round the turn-around buoy and up through the finish line.
 	protected void SailCourse(Competitor boat) {
-		Sail(boat, new Vector3(0, 0, -8), new Vector3(0, 0, 70), new Vector3(-15, 0, 70), new Vector3(-15, 0, 50),
+		Sail(boat, new Vector3(3, 0, -8), new Vector3(3, 0, 70), new Vector3(-15, 0, 70), new Vector3(-15, 0, 50),
 			new Vector3(-5, 0, 40), new Vector3(-5, 0, -32), new Vector3(5, 0, -32), new Vector3(5, 0, 20));
 	}
 

@@ -1,10 +1,85 @@
-using System.Linq;
-using game.race;
+// Refereeing (job 9), penalties (job 10), the AI opponent (job 11) and bonuses (job 12), then the
+// checkpoint validation and geometry rules they rest on.
+using System.Collections.Generic;
 using game.services;
 using UnityEngine;
 using Xunit;
 
 public class RaceTests : RaceSceneTest {
+	[Fact]
+	public void RefereeTimesTheCourseInOrderAndEndsTheRace() {
+		BuildRace();
+		var raceService = ServiceRepository.GetService<RaceService>();
+		Sail(player, new Vector3(0, 0, -8));
+		var data = Data(player);
+		Assert.True(raceService.racePending);
+		Assert.False(data.chronometer.started);
+		Sail(player, new Vector3(0, 0, 2));
+		Assert.True(raceService.raceStarted);
+		Assert.True(data.chronometer.started);
+		Assert.Same(gate, player.targetedCheckPoint);
+		Assert.Equal(0, data.GetCheckPointTime(0));
+		// the opponent crosses the start line and sails on
+		for (int i = 0; i < 50 * 60 && opponent.targetedCheckPoint == start; i++) Frames(1);
+		Assert.Same(gate, opponent.targetedCheckPoint);
+
+		SailCourse(player);
+		Assert.True(data.chronometer.stopped);
+		Assert.Null(player.targetedCheckPoint);
+		var times = data.chronometer.intermediateTimes;
+		Assert.Equal(5, times.Count);
+		for (int i = 1; i < 5; i++) Assert.True(times[i] > times[i - 1] + 0.5f);
+		Assert.Equal(times[4], data.GetRaceTime());
+		Frames(50);
+		Assert.Equal(times[4], data.GetRaceTime());
+		Assert.False(Data(opponent).chronometer.stopped);
+		Assert.False(raceService.raceFinished);
+
+		float opponentTime = Data(opponent).chronometer.GetCurrentTime();
+		Frames(60);
+		var opponentTimes = Data(opponent).chronometer.intermediateTimes;
+		Assert.True(Data(opponent).chronometer.stopped);
+		Assert.Equal(5, opponentTimes.Count);
+		Assert.True(opponentTimes[4] > opponentTime + 2);
+		Assert.Equal(opponentTimes[4], Data(opponent).chronometer.GetCurrentTime());
+		Assert.True(raceService.raceFinished);
+	}
+
+	[Fact]
+	public void HittingAMarkOrAStarboardBoatOnPortTackIsPenalised() {
+		BuildRace();
+		Frames(1);
+		opponent.rigidbody.isKinematic = true;
+		opponent.transform.position = new Vector3(30, 0, 40);
+		opponent.transform.rotation = Quaternion.Euler(0, 270, 0);
+		// into the pass-by buoy's mark: the terrain penalty time, once within 2 s, again after
+		Sail(player, new Vector3(0, 0, -8), new Vector3(0, 0, 5), new Vector3(0, 0, 22.5f));
+		var penalties = Data(player).penalties;
+		Assert.Single(penalties);
+		Assert.Contains("PENALTY\n+3.00", PlumeTexts());
+		Sail(player, new Vector3(0, 0, 15), new Vector3(0, 0, 22.5f));
+		Assert.Single(penalties);
+		Frames(110);
+		Sail(player, new Vector3(0, 0, 15), new Vector3(0, 0, 22.5f));
+		Assert.Equal(2, penalties.Count);
+		Assert.Equal(6, Data(player).GetTotalPenaltyTime());
+
+		// the player on port tack (wind from its left) runs into the opponent on starboard tack
+		Sail(player, new Vector3(20, 0, 40), new Vector3(30, 0, 40));
+		Assert.Equal(3, penalties.Count);
+		Assert.Same(opponent, penalties[2].hitObject);
+		Assert.Equal(10, penalties[2].time);
+		Assert.Contains("PENALTY\n+10.00", PlumeTexts());
+		// both on port tack: the windward boat (the player) running into the leeward one is penalised
+		Sail(player, new Vector3(20, 0, 48));
+		opponent.transform.rotation = Quaternion.Euler(0, 90, 0);
+		Frames(110);
+		Sail(player, new Vector3(30, 0, 42));
+		Assert.Equal(4, penalties.Count);
+		Assert.Same(opponent, penalties[3].hitObject);
+		Assert.Empty(Data(opponent).penalties);
+	}
+
 	[Fact]
 	public void AIOpponentSailsTheCourseAndStops() {
 		BuildRace();
@@ -12,18 +87,95 @@ public class RaceTests : RaceSceneTest {
 		player.rigidbody.isKinematic = true;
 		player.transform.position = new Vector3(-200, 0, 0);
 		var data = Data(opponent);
-		int frames = 0;
-		CheckPoint last = null;
-		while (!data.chronometer.stopped && frames < 50 * 300) {
-			Frames(1); frames++;
-			if (opponent.targetedCheckPoint != last) { last = opponent.targetedCheckPoint; System.Console.WriteLine(frames * 0.02f + " -> " + last); }
-			if (false) System.Console.WriteLine(frames * 0.02f + " " + opponent.transform.position + " v=" + opponent.rigidbody.velocity.magnitude);
-		}
-		System.Console.WriteLine("finished after " + frames * 0.02f + " s " + string.Join(",", data.chronometer.intermediateTimes));
-		{ var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-		  object b = typeof(AISkipper).GetField("_behaviour", bf).GetValue(opponent.GetComponent<AISkipper>());
-		  for (int d = 0; d < 6 && b != null; d++) { System.Console.WriteLine("B " + b.GetType().Name); var f = b.GetType().GetField("_currentAIBehaviour", bf) ?? b.GetType().GetField("_behaviour", bf) ?? b.GetType().GetField("_delegateBehaviour", bf); if (f == null) break; var idx = b.GetType().GetField("_currentBehaviourIndex", bf); if (idx != null) System.Console.WriteLine("  idx " + idx.GetValue(b)); b = f.GetValue(b); } }
-		for (int i = 0; i < 3; i++) { Frames(50); System.Console.WriteLine(opponent.transform.forward + " v=" + opponent.rigidbody.velocity.magnitude + " rudder=" + opponent.sailBoat.rudder.angle + " av=" + opponent.rigidbody.angularVelocity); }
+		for (int i = 0; i < 50 * 300 && !data.chronometer.stopped; i++) Frames(1);
 		Assert.True(data.chronometer.stopped);
+		Assert.Equal(5, data.chronometer.intermediateTimes.Count);
+		Frames(50 * 10);
+		Assert.True(opponent.rigidbody.velocity.magnitude < 0.5f);
+		Assert.True(Vector3.Dot(opponent.transform.forward, -wind.transform.forward) > 0.98f);
+	}
+
+	[Fact]
+	public void CollectedBonusCountsOnceForTheCollectingBoat() {
+		BuildRace();
+		Sail(player, new Vector3(3, 0, -8), new Vector3(3, 0, 35), new Vector3(3, 0, 20), new Vector3(3, 0, 35));
+		Assert.Equal(1, collectibles.totalCollectableObjectCount);
+		Assert.Equal(1, collectibles.GetCollectedObjectCount(player));
+		Assert.Equal(-5, collectibles.GetCollectedAmount(player));
+		Assert.Equal(0, collectibles.GetCollectedObjectCount(opponent));
+		Assert.Equal(new List<string> { "BONUS\n-5.00" }, PlumeTexts());
+	}
+
+	// Feeds the checkpoint's validator with the path, half a metre at a time; true once it validates.
+	static bool Validates(CheckPoint checkPoint, params float[] xz) {
+		var validator = checkPoint.CreateValidator();
+		for (int i = 2; i < xz.Length; i += 2) {
+			Vector3 from = new Vector3(xz[i - 2], 0, xz[i - 1]), to = new Vector3(xz[i], 0, xz[i + 1]);
+			for (float d = 0; d < Vector3.Distance(from, to); d += 0.5f) {
+				validator.MonitorPosition(Vector3.MoveTowards(from, to, d));
+				if (validator.IsCheckPointValidated()) return true;
+			}
+		}
+		validator.MonitorPosition(new Vector3(xz[xz.Length - 2], 0, xz[xz.Length - 1]));
+		return validator.IsCheckPointValidated();
+	}
+
+	// The angle (degrees, counter-clockwise seen from above) the path sweeps around the mark.
+	static float Sweep(Mark mark, float[] xz) {
+		float sweep = 0, previous = 0;
+		for (int i = 0; i < xz.Length; i += 2) {
+			float angle = Mathf.Atan2(xz[i + 1] - mark.transform.position.z, xz[i] - mark.transform.position.x) * Mathf.Rad2Deg;
+			if (i > 0) sweep += Mathf.DeltaAngle(previous, angle);
+			previous = angle;
+		}
+		return sweep;
+	}
+
+	[Fact]
+	public void CheckPointsValidateOnlyTheirAllowedWayRoundWhichIsTheirMarksWinding() {
+		BuildRace();
+		float[] up = { 0, -5, 0, 5 }, down = { 0, 5, 0, -5 }, outside = { 15, -5, 15, 5 };
+		float[] exitLeft = { 0, 50, 0, 70, -15, 70, -15, 50 }, exitRight = { 0, 50, 0, 70, 15, 70, 15, 50 };
+		float[] enterLeft = { -15, 50, -15, 70, 0, 70, 0, 50 }, straight = { 0, 50, 0, 70 };
+		float[] passPort = { -5, 40, -5, 10 }, passStarboard = { 5, 40, 5, 10 }, passBack = { -5, 10, -5, 40 };
+		float[] roundPort = { -5, -10, -5, -32, 5, -32, 5, -10 }, roundStarboard = { 5, -10, 5, -32, -5, -32, -5, -10 };
+		float[] roundHesitating = { -5, -10, -5, -32, 5, -32, -5, -32, 5, -32, 5, -10 };
+		var cases = new List<(CheckPoint, float[], bool)> {
+			(start, up, true), (start, down, false), (start, outside, false),
+			(gate, exitLeft, true), (gate, exitRight, true), (gate, enterLeft, false), (gate, straight, false),
+			(passBy, passPort, true), (passBy, passStarboard, false), (passBy, passBack, false),
+			(turnAround, roundPort, true), (turnAround, roundHesitating, true), (turnAround, roundStarboard, false) };
+		foreach (var (checkPoint, path, valid) in cases) {
+			Assert.True(valid == Validates(checkPoint, path), checkPoint.name + " " + string.Join(",", path));
+			foreach (var mark in checkPoint.marks) {
+				if (valid && Mathf.Abs(Sweep(mark, path)) > 20) {
+					Assert.Equal(Sweep(mark, path) > 0 ? geometry.Winding.CounterClockwise : geometry.Winding.Clockwise, checkPoint.GetMarkWinding(mark));
+				}
+			}
+		}
+		gate.allowedDirection = Gate.AllowedDirection.EnterIn;
+		passBy.allowedDirection = turnAround.allowedDirection = Buoy.AllowedDirection.Backward;
+		Assert.True(Validates(gate, enterLeft));
+		Assert.False(Validates(gate, exitLeft));
+		Assert.True(Validates(passBy, passBack));
+		Assert.False(Validates(passBy, passPort));
+		Assert.True(Validates(turnAround, roundStarboard));
+		Assert.False(Validates(turnAround, roundPort));
+		Assert.Equal(geometry.Winding.Clockwise, gate.GetMarkWinding(gate.leftMark));
+		Assert.Equal(geometry.Winding.Clockwise, passBy.GetMarkWinding(passBy.mark));
+	}
+
+	[Fact]
+	public void SegmentsAndRaysIntersectOnlyWithinTheirExtent() {
+		Vector2 point;
+		Assert.True(utils.MathHelper.SegmentIntersec(Vector2.zero, new Vector2(2, 0), new Vector2(1, -1), new Vector2(0, 2), out point));
+		Assert.Equal(new Vector2(1, 0), point);
+		Assert.False(utils.MathHelper.SegmentIntersec(Vector2.zero, new Vector2(2, 0), new Vector2(3, -1), new Vector2(0, 2), out point));
+		Assert.False(utils.MathHelper.SegmentIntersec(Vector2.zero, new Vector2(2, 0), new Vector2(1, 1), new Vector2(0, 2), out point));
+		Assert.False(utils.MathHelper.SegmentIntersec(Vector2.zero, new Vector2(2, 0), new Vector2(0, 1), new Vector2(2, 0), out point));
+		Assert.True(utils.MathHelper.VectorsIntersect(Vector2.zero, Vector2.right, new Vector2(5, -5), Vector2.up, out point));
+		Assert.Equal(new Vector2(5, 0), point);
+		Assert.False(utils.MathHelper.VectorsIntersect(Vector2.zero, Vector2.right, new Vector2(5, -5), Vector2.down, out point));
+		Assert.False(utils.MathHelper.VectorsIntersect(Vector2.zero, Vector2.right, new Vector2(-5, -5), Vector2.up, out point));
 	}
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using commons.logging;
+using commons.network;
 using UnityEngine;
 using Xunit;
 
@@ -59,9 +60,9 @@ public class ScreenAndLoggingTests : GameTest {
 
 	[Fact]
 	public void LoggerEntriesReachEveryAppenderWithLevelAndCategory() {
-		Logger logger = LoggerManager.GetLogger(typeof(ScreenAndLoggingTests));
-		Assert.Same(logger, LoggerManager.GetLogger(typeof(ScreenAndLoggingTests)));
-		Assert.NotSame(logger, LoggerManager.GetLogger(typeof(GameTest)));
+		Logger logger = LoggerManager.GetLogger(typeof(NetworkRequest));
+		Assert.Same(logger, LoggerManager.GetLogger(typeof(NetworkRequest)));
+		Assert.NotSame(logger, LoggerManager.GetLogger(typeof(NetworkRequestSender)));
 		var appenders = (List<Appender>)typeof(LoggerManager).GetField("s_appenders", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		var added = new Appender[] { new ConsoleAppender(), new UnityLogAppender(), new NGUILoggerAppender() };
 		TextWriter stdout = Console.Out, stderr = Console.Error;
@@ -81,7 +82,7 @@ public class ScreenAndLoggingTests : GameTest {
 				appenders.Remove(appender);
 			}
 		}
-		const string warning = @"\d+ \[WARN\] ScreenAndLoggingTests  wind rising", error = @"\d+ \[ERROR\] ScreenAndLoggingTests  mast broken\nInvalidOperationException : boom";
+		const string warning = @"\d+ \[WARN\] NetworkRequest  wind rising", error = @"\d+ \[ERROR\] NetworkRequest  mast broken\nInvalidOperationException : boom";
 		Assert.Matches("(?m)^" + warning + "$", output.ToString());
 		Assert.Matches("(?m)^" + error, output.ToString());
 		Assert.Matches("(?m)^Warning: " + warning + "$", output.ToString());

@@ -45,7 +45,8 @@ namespace UnityEngine {
 		}
 
 		public static void LoadLevel(string name) {
-			Load(name, true);
+			AsyncOperation load = Load(name, true);
+			if (load != null) load.isDone.ToString();
 		}
 
 		public static AsyncOperation LoadLevelAsync(string levelName) {
@@ -56,23 +57,24 @@ namespace UnityEngine {
 			return Load(levelName, false);
 		}
 
-		// Runs the level's builder from EngineHost.levels; loading alone first destroys every root object
-		// not kept by DontDestroyOnLoad. An unknown level is an error and gives null.
+		// The operation runs the level's builder from EngineHost.levels (see AsyncOperation); loading alone
+		// first destroys every root object not kept by DontDestroyOnLoad. An unknown level is an error and gives null.
 		private static AsyncOperation Load(string name, bool alone) {
 			Action build;
 			if (!EngineHost.levels.TryGetValue(name, out build)) {
 				Debug.LogError("Level not found: " + name);
 				return null;
 			}
-			if (alone) {
-				foreach (GameObject go in EngineHost._objects.ToArray()) {
-					if (go.transform._parent is null && !go._keep && !go._prefab) EngineHost.Kill(go);
+			return new AsyncOperation { _load = () => {
+				if (alone) {
+					foreach (GameObject go in EngineHost._objects.ToArray()) {
+						if (go.transform._parent is null && !go._keep && !go._prefab) EngineHost.Kill(go);
+					}
+					loadedLevelName = name;
+					EngineHost._levelTime = EngineHost._time;
 				}
-				loadedLevelName = name;
-				EngineHost._levelTime = EngineHost._time;
-			}
-			build();
-			return new AsyncOperation();
+				build();
+			} };
 		}
 	}
 

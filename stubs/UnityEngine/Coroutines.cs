@@ -23,10 +23,18 @@ namespace UnityEngine {
 		internal bool _done;
 	}
 
-	// A level load; levels are built at once here, so it is done when returned.
+	// A level load: the level is built when its loader first asks whether it is done (the coroutine
+	// yielding it, in a later frame), as Unity brings a loaded level in after the frame asking for it.
 	public class AsyncOperation : YieldInstruction {
+		internal System.Action _load;
+
 		public bool isDone {
-			get { return true; }
+			get {
+				System.Action load = _load;
+				_load = null;
+				if (load != null) load();
+				return true;
+			}
 		}
 	}
 }
