@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The boat's wake trail. The trail is drawn by the engine; the game only sets how visible it is.
+/// Plain stand-in for the boat's wake trail renderer (drawing is the engine's and is not rebuilt
+/// here): it keeps only the alpha that ShipTrail sets.
 /// </summary>
 public class ImprovedTrail : MonoBehaviour {
 	public float alpha = 1f;

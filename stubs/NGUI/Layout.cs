@@ -15,11 +15,8 @@ public class UIGrid : MonoBehaviour {
 }
 
 public class UIRoot : MonoBehaviour {
-	// Automatic: the UI is as many units high as the screen has pixels; otherwise manualHeight.
-	public bool automatic = true;
-	public int manualHeight = 720;
-
+	// The UI is as many units high as the screen has pixels.
 	public int activeHeight {
-		get { return automatic ? Screen.height : manualHeight; }
+		get { return Screen.height; }
 	}
 }

@@ -135,11 +135,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool IsPlaying(string name) {
-			AnimationState state = this[name];
-			return state != null && state.enabled;
-		}
-
 		void Update() {
 			for (int i = 0; i < _states.Count; i++) {
 				if (_states[i].enabled) _states[i].Advance(Time.deltaTime, gameObject);

@@ -9,7 +9,7 @@
 //                              and the frame goes on, as in Unity.
 //   Run(float seconds)         steps frames for that long (stops early once Application.Quit was called).
 //   Reset()                    destroys every object; time and frame count back to 0; clears input, coroutines,
-//                              quitRequested, openedUrls and the PlayerPrefs read from the file; platform,
+//                              quitRequested, openedUrls and the PlayerPrefs read from the file; reseeds Random; platform,
 //                              screen size, frameStep and Time.fixedDeltaTime back to their defaults. The
 //                              levels, resources and axis tables are kept.
 //   frameStep                  seconds per frame (default 0.02); Time.fixedDeltaTime is the fixed step (0.02).
@@ -130,6 +130,7 @@ namespace UnityEngine {
 			Time.fixedDeltaTime = 0.02f;
 			Application.loadedLevelName = "";
 			PlayerPrefs._values = null;
+			Random.Seed(0);
 		}
 
 		public static void SetKey(KeyCode key, bool down) {

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's maths: Random, drawn from one generator that the host can reseed.
 namespace UnityEngine {
 	public static class Random {
-		static System.Random _generator = new System.Random();
+		static System.Random _generator = new System.Random(0);
 
 		internal static void Seed(int seed) { _generator = new System.Random(seed); }
 

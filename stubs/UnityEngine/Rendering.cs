@@ -42,9 +42,6 @@ namespace UnityEngine {
 	}
 
 	public class Shader : Object {
-		public static Shader Find(string name) {
-			return new Shader { name = name };
-		}
 	}
 
 	public class Material : Object {
