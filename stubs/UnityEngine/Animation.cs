@@ -9,11 +9,7 @@ using System.Linq;
 namespace UnityEngine {
 
 	public enum WrapMode {
-		Default = 0,
-		Once = 1,
-		Clamp = 1,
 		Loop = 2,
-		PingPong = 4,
 		ClampForever = 8
 	}
 
@@ -98,10 +94,6 @@ namespace UnityEngine {
 			get { return _states.Find(state => state.name == name); }
 		}
 
-		public bool isPlaying {
-			get { return _states.Any(state => state.enabled); }
-		}
-
 		public void AddClip(AnimationClip clip, string newName) {
 			AnimationState state = this[newName];
 			if (state == null) _states.Add(state = new AnimationState { name = newName });
@@ -126,13 +118,6 @@ namespace UnityEngine {
 		// No blending here: the new state simply takes over.
 		public void CrossFade(string animation) {
 			Play(animation);
-		}
-
-		public void Stop() {
-			foreach (AnimationState state in _states) {
-				state.enabled = false;
-				state.time = 0f;
-			}
 		}
 
 		void Update() {

@@ -22,7 +22,6 @@ namespace UnityEngine {
 			set { _keys = (Keyframe[])value.Clone(); Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time)); }
 		}
 		public int length => _keys.Length;
-		public Keyframe this[int index] => _keys[index];
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
 			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);

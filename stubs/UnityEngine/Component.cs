@@ -26,10 +26,6 @@ namespace UnityEngine {
 			get { return GetComponent<Collider>(); }
 		}
 
-		public Renderer renderer {
-			get { return GetComponent<Renderer>(); }
-		}
-
 		public Animation animation {
 			get { return GetComponent<Animation>(); }
 		}

@@ -1,9 +1,4 @@
-// Stands in for the Unity engine's maths: LayerMask, a bit set of layers that converts to and from int.
+// Stands in for the Unity engine's maths: LayerMask (the game only declares a field of it).
 namespace UnityEngine {
-	public struct LayerMask {
-		public int value;
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int bits) { return new LayerMask { value = bits }; }
-	}
+	public struct LayerMask { }
 }

@@ -184,17 +184,5 @@ namespace UnityEngine {
 		internal Collision(Collider other) {
 			collider = other;
 		}
-
-		public GameObject gameObject {
-			get { return collider.gameObject; }
-		}
-
-		public Transform transform {
-			get { return collider.transform; }
-		}
-
-		public Rigidbody rigidbody {
-			get { return collider.attachedRigidbody; }
-		}
 	}
 }

@@ -9,8 +9,6 @@ namespace UnityEngine {
 		public static float value => (float)(_generator.Next(int.MaxValue) / (double)(int.MaxValue - 1));
 
 		public static float Range(float min, float max) { return min + (max - min) * value; }
-		// min included, max excluded.
-		public static int Range(int min, int max) { return min < max ? _generator.Next(min, max) : min; }
 
 		public static Vector3 insideUnitSphere {
 			get {

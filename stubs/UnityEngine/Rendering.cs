@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 	public class Renderer : Component {
-		public bool enabled = true;
 		public bool castShadows = true;
 		public bool receiveShadows = true;
 		public Material sharedMaterial;
@@ -68,11 +67,6 @@ namespace UnityEngine {
 
 		public void SetFloat(string propertyName, float value) {
 			_floats[propertyName] = value;
-		}
-
-		public float GetFloat(string propertyName) {
-			float value;
-			return _floats.TryGetValue(propertyName, out value) ? value : 0f;
 		}
 	}
 
