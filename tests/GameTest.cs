@@ -38,7 +38,8 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	private static void Clean() {
+	// Clears the engine, its tables and the services; the preferences file stays.
+	protected static void Clean() {
 		EngineHost.Reset();
 		EngineHost.levels.Clear();
 		EngineHost.resources.Clear();
@@ -72,6 +73,11 @@ public abstract class GameTest : IDisposable {
 		}
 		go.SetActive(true);
 		return component;
+	}
+
+	// A button whose background colour tween ends its click.
+	protected static MenuButton Button(string name, Transform parent = null) {
+		return Build<MenuButton>(name, b => b.background = b.gameObject.AddComponent<UISprite>(), parent);
 	}
 
 	protected static void Frames(int count) {

@@ -5,11 +5,6 @@ using game.services;
 using UnityEngine;
 
 public abstract class MenuSceneTest : GameTest {
-	// A button whose background colour tween ends its click.
-	protected static MenuButton Button(string name, Transform parent = null) {
-		return Build<MenuButton>(name, b => b.background = b.gameObject.AddComponent<UISprite>(), parent);
-	}
-
 	protected static GameObject Node(string name, Transform parent) {
 		var go = new GameObject(name);
 		go.transform.parent = parent;

@@ -17,10 +17,6 @@ public class RaceReportTests : RaceSceneTest {
 		return AnimationCurve.Linear(0, 0, 0.5f, 1);
 	}
 
-	private static MenuButton Button(string name, Transform parent) {
-		return Build<MenuButton>(name, b => b.background = b.gameObject.AddComponent<UISprite>(), parent);
-	}
-
 	private static UILabel Label(string name, Transform parent) {
 		return Build<UILabel>(name, null, parent);
 	}

@@ -15,9 +15,7 @@ public class ScoreTests : GameTest {
 
 	// A restart: the engine and the services go, the preferences file stays, the game starts again on it.
 	private static ScoreService Restart() {
-		EngineHost.Reset();
-		((Dictionary<Type, Service>)typeof(ServiceRepository).GetField("s_services", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		ServiceRepository.initialized = false;
+		Clean();
 		StartGame();
 		return ServiceRepository.GetService<ScoreService>();
 	}
