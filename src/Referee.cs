@@ -7,7 +7,7 @@ using game.race.checkpoint.validation;
 using game.race.gameplay;
 using game.services;
 
-namespace game.race;
+namespace game.race {
 
 //-----------------------------------------------------------------------
 
@@ -225,4 +225,5 @@ public partial class Referee : MonoBehaviour
 
 #endregion
 
+}
 }

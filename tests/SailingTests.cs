@@ -65,7 +65,6 @@ public class SailingTests : RaceSceneTest {
 		Assert.True(opponent.rigidbody.velocity.magnitude < 0.1f * reach);
 		wind.baseSpeed = 30;
 		Frames(1000);
-		System.Console.WriteLine(wind.speed + " " + player.idealSpeed + " " + player.rigidbody.velocity.magnitude);
 		Assert.Equal(30, wind.speed, 3);
 		Assert.True(player.rigidbody.velocity.magnitude > 1.4f * reach);
 	}

@@ -24,13 +24,12 @@ public static class NGUITools {
 }
 
 public static class NGUIDebug {
-	public const int maxLines = 10;
-	// The lines the on-screen log shows, the newest last.
+	// The lines the on-screen log shows, the newest ten, the newest last.
 	public static readonly List<string> lines = new List<string>();
 
 	public static void Log(string text) {
 		lines.Add(text);
-		if (lines.Count > maxLines) {
+		if (lines.Count > 10) {
 			lines.RemoveAt(0);
 		}
 	}

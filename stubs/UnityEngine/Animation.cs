@@ -1,30 +1,18 @@
 // Stands in for the Unity engine's legacy animation (Animation, AnimationState, AnimationClip,
-// AnimationEvent, WrapMode). Clips carry no curves here, only events; a clip lasts until its last
-// event. Each frame the Animation advances its playing state by Time.deltaTime * speed and sends the
-// functionName of every event it passes to its object with SendMessage (with the event's parameter,
-// if any); a clip stops at its end unless it loops (or is held there by ClampForever).
+// AnimationEvent). Clips carry no curves here, only events; a clip lasts until its last event. Each
+// frame the Animation advances its playing state by Time.deltaTime and sends the functionName of
+// every event it passes to its object with SendMessage; a clip stops at its end.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
 
-	public enum WrapMode {
-		Loop = 2,
-		ClampForever = 8
-	}
-
 	public class AnimationEvent {
 		public float time;
 		public string functionName;
-		public string stringParameter;
-		public float floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public class AnimationClip : Object {
-		public WrapMode wrapMode;
-
 		private List<AnimationEvent> _events = new List<AnimationEvent>();
 
 		public AnimationEvent[] events {
@@ -45,8 +33,6 @@ namespace UnityEngine {
 	public class AnimationState {
 		public string name;
 		public AnimationClip clip;
-		public WrapMode wrapMode;
-		public float speed = 1f;
 		public float time;
 		// Whether the state is playing.
 		public bool enabled;
@@ -56,21 +42,14 @@ namespace UnityEngine {
 		}
 
 		internal void Advance(float deltaTime, GameObject target) {
-			float from = time, to = time + deltaTime * speed, end = length;
-			if (wrapMode == WrapMode.Loop && end > 0f) {
-				for (; to >= end; to -= end, from = 0f) Send(target, from, end, true);
+			float from = time, to = time + deltaTime, end = length;
+			if (to < end) {
 				Send(target, from, to, false);
 				time = to;
-			} else if (to < end) {
-				Send(target, from, to, false);
-				time = to;
-			} else if (wrapMode != WrapMode.ClampForever || from < end) {
+			} else {
 				Send(target, from, end, true);
-				time = end;
-				if (wrapMode != WrapMode.ClampForever) {
-					enabled = false;
-					time = 0f;
-				}
+				enabled = false;
+				time = 0f;
 			}
 		}
 
@@ -78,11 +57,7 @@ namespace UnityEngine {
 		private void Send(GameObject target, float from, float to, bool toIncluded) {
 			foreach (AnimationEvent e in clip.events) {
 				if (e.time < from || e.time > to || e.time == to && !toIncluded) continue;
-				object parameter = e.objectReferenceParameter != null ? e.objectReferenceParameter
-					: !string.IsNullOrEmpty(e.stringParameter) ? e.stringParameter
-					: e.floatParameter != 0f ? e.floatParameter
-					: e.intParameter != 0 ? (object)e.intParameter : null;
-				target.SendMessage(e.functionName, parameter);
+				target.SendMessage(e.functionName);
 			}
 		}
 	}
@@ -98,7 +73,6 @@ namespace UnityEngine {
 			AnimationState state = this[newName];
 			if (state == null) _states.Add(state = new AnimationState { name = newName });
 			state.clip = clip;
-			state.wrapMode = clip.wrapMode;
 		}
 
 		// Stops the other states; a state already playing goes on without rewinding.

@@ -62,8 +62,6 @@ namespace UnityEngine {
 		public bool isKinematic;
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
-		// Local offset of the centre of mass from the transform's origin.
-		public Vector3 centerOfMass;
 
 		private Vector3 _inertiaTensor;
 		private bool _inertiaTensorSet;
@@ -88,7 +86,7 @@ namespace UnityEngine {
 		}
 
 		public Vector3 worldCenterOfMass {
-			get { return transform.position + transform.rotation * centerOfMass; }
+			get { return transform.position; }
 		}
 
 		public void AddForce(Vector3 force) {
@@ -126,7 +124,7 @@ namespace UnityEngine {
 					rotation = new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 				}
 				transform.rotation = rotation;
-				transform.position = center - rotation * centerOfMass;
+				transform.position = center;
 			}
 			_force = Vector3.zero;
 			_torque = Vector3.zero;
