@@ -62,6 +62,7 @@ public class SoundManager : MonoBehaviour
     public void Awake()
     {
         _masterLevel = PlayerPrefs.GetFloat(MASTER_LEVEL_PREF, 1f);
+        _lastRealTimeSinceStartup = Time.realtimeSinceStartup;
     }
 
     public AudioSource AddAudioSource(AudioSource audioSource, float appearDuring, float disappearDuring)

@@ -77,7 +77,7 @@ public class RaceHudTests : RaceSceneTest {
 			m.position = new Vector2(32, 48);
 			m.referenceHeight = 768;
 		});
-		miniMap.SendMessage("OnPreCull");
+		Frames(2);
 		Assert.Equal(new Rect(0.03125f, 0.0625f, 0.25f, 0.25f), miniMap.GetComponent<Camera>().rect);
 	}
 }

@@ -25,16 +25,18 @@ public class ScoreTests : GameTest {
 		StartGame();
 		var scores = ServiceRepository.GetService<ScoreService>();
 		for (int i = 0; i < Races.Length - 1; i++) {
-			scores.SetScore(Races[i], 60f + i, "ME");
+			scores.SetScore(Races[i], 100f + 10 * i, "ME");
 		}
 		Assert.False(scores.AreAllScoresAvailable());
-		scores.SetScore("11", 100f, "ME");
+		scores.SetScore("11", 200f, "ME");
 		Assert.True(scores.AreAllScoresAvailable());
+		float total = scores.LoadGlobalScore();
+		Assert.Equal(1650000, (int)(total * 1000)); // the tt that was sent
 		Assert.DoesNotContain("RaceScore", File.ReadAllText(Environment.GetEnvironmentVariable("PLAYER_PREFS_FILE")));
 
 		ScoreService restarted = Restart();
-		Assert.Equal(64f, restarted.LoadScore("5"));
-		Assert.Equal(745.0, restarted.LoadGlobalScore(), 0.01);
+		Assert.Equal(140f, restarted.LoadScore("5"));
+		Assert.Equal(total, restarted.LoadGlobalScore());
 		Assert.True(restarted.AreAllScoresAvailable());
 	}
 

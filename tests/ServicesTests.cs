@@ -17,6 +17,7 @@ public class ServicesTests : MenuSceneTest {
 
 	[Fact]
 	public void RegisteredSoundFadesInAndTheMuteButtonKeepsSilence() {
+		Frames(100); // the manager is made 2 s after the start
 		SoundRegister music = Sound(Clip("Music"), true, 0.5f, 1f);
 		Frames(25);
 		Assert.Equal(0.25f, music.source.volume, 3);

@@ -4,7 +4,8 @@
 //
 //   Step()                     one frame: Start for behaviours not started yet; for each fixed step due,
 //                              FixedUpdate then Physics.Simulate(Time.fixedDeltaTime); Update; coroutines;
-//                              LateUpdate; OnGUI once per key event of the frame and once for Repaint;
+//                              LateUpdate; OnPreCull to the scripts on each enabled camera's object, by
+//                              depth; OnGUI once per key event of the frame and once for Repaint;
 //                              then the destructions due. An exception in a message is logged (Debug.LogException)
 //                              and the frame goes on, as in Unity.
 //   Run(float seconds)         steps frames for that long (stops early once Application.Quit was called).
@@ -80,6 +81,11 @@ namespace UnityEngine {
 			}
 			_coroutines.RemoveAll(co => co._done);
 			Broadcast("LateUpdate");
+			foreach (Camera camera in Camera.allCameras) {
+				foreach (Component c in camera.gameObject._components.ToArray()) {
+					if (c is Behaviour b && b._onEnabled && b._started) Invoke(b, "OnPreCull", null, true);
+				}
+			}
 			foreach (KeyCode key in new List<KeyCode>(_pressed)) Gui(EventType.KeyDown, key);
 			foreach (KeyCode key in new List<KeyCode>(_released)) Gui(EventType.KeyUp, key);
 			Gui(EventType.Repaint, KeyCode.None);

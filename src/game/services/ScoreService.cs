@@ -49,16 +49,18 @@ namespace game.services
             }
 
             int raceIndex = RACE_IDS.IndexOf(raceId);
-            _totalTime -= _raceTimes[raceIndex];
-            _raceTimes[raceIndex] = timeInSeconds;
-            _totalTime += timeInSeconds;
+            int milliseconds = (int)(timeInSeconds * SECONDS_TO_MILLISECONDS);
+            _raceTimes[raceIndex] = milliseconds / SECONDS_TO_MILLISECONDS;
+            _totalTime = 0;
+            for (int i = 0; i < _raceTimes.Length; i++)
+            {
+                _totalTime += _raceTimes[i];
+            }
 
             if (!DoesScoreExist(raceId))
             {
                 availableRaceScoreCount++;
             }
-
-            int milliseconds = (int)(timeInSeconds * SECONDS_TO_MILLISECONDS);
 
             UserPreferencesBinaryWriter writer = UserPreferencesBinaryHelper.GetWriter(
                 ServiceRepository.GetService<UserPreferenceService>(), RACE_SCORE_USER_PREF + raceId, FORMAT_VERSION);
