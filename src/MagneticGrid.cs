@@ -5,6 +5,8 @@
  * if the panel is dragged away. Awake records every item's original position, scale and size so
  * the effects always start from those values. Save and Restore keep the focus, panel offset and
  * scroll state in the user preference service.
+ * A drag on an item moves the panel and focuses the item nearest the centre, which is centred once
+ * released; a wheel scroll steps the focus.
  */
 using commons.services;
 using System;
@@ -58,6 +60,7 @@ public class MagneticGrid : MonoBehaviour
     private Dictionary<BoxCollider, Vector3> _itemsSize;
     private List<BoxCollider> _items = new List<BoxCollider>();
     private int _focusedItemIndex = 0;
+    private bool _pressed;
 
     // Properties used outside MagneticGrid class
     public event Action<MagneticGrid, ScrollState> scrollStateChangedEvent;
@@ -157,6 +160,14 @@ public class MagneticGrid : MonoBehaviour
             _itemsPositions[item] = item.transform.localPosition;
             _itemsScale[item] = item.transform.localScale;
             _itemsSize[item] = item.size;
+            UIEventForwarder forwarder = item.GetComponent<UIEventForwarder>();
+            if (forwarder != null)
+            {
+                forwarder.pressedEvent += (UIEventForwarder f, bool pressed) => _pressed = pressed;
+                forwarder.draggedEvent += OnItemDragged;
+                // A wheel rolled towards the user (negative delta) steps to the next item, as a drag to the left does.
+                forwarder.scrolledEvent += (UIEventForwarder f, float delta) => focusedItemIndex -= Math.Sign(delta);
+            }
         }
 
         // Re-initialize container center for each scene (in Awake event)
@@ -190,7 +201,7 @@ public class MagneticGrid : MonoBehaviour
             }
         }
 
-        if (scrollState == ScrollState.Scrolling)
+        if (scrollState == ScrollState.Scrolling && !_pressed)
         {
             float requiredTranslation = _containerCenter.x - focusedItem.transform.position.x;
             Vector3 translationOffset = new Vector3(requiredTranslation * speedFactor, 0, 0);
@@ -206,6 +217,24 @@ public class MagneticGrid : MonoBehaviour
                 scrollState = ScrollState.Stopped;
             }
         }
+    }
+
+    private void OnItemDragged(UIEventForwarder forwarder, Vector2 delta)
+    {
+        container.transform.localPosition += new Vector3(delta.x, 0, 0);
+        Vector4 newClipRange = container.clipRange;
+        newClipRange.x -= delta.x;
+        container.clipRange = newClipRange;
+        // The focus follows the item nearest the centre, which Update centres once the item is released.
+        int nearestIndex = focusedItemIndex;
+        for (int index = 0; index < itemCount; index++)
+        {
+            if (Mathf.Abs(_containerCenter.x - _items[index].transform.position.x) < Mathf.Abs(_containerCenter.x - _items[nearestIndex].transform.position.x))
+            {
+                nearestIndex = index;
+            }
+        }
+        focusedItemIndex = nearestIndex;
     }
 
     public void Save()

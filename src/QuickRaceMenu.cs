@@ -50,6 +50,14 @@ public class QuickRaceMenu : MonoBehaviour
 
     void OnLeaderboardClicked(MenuButton button)
     {
+        OpponentTeamItem clickedOpponent = utils.GameObjectHelper.GetComponentInParents<OpponentTeamItem>(button.gameObject);
+        for (int i = 0; i < opponentGrid.itemCount; i++)
+        {
+            if (opponentGrid.GetItem(i).GetComponent<OpponentTeamItem>() == clickedOpponent)
+            {
+                opponentGrid.focusedItemIndex = i;
+            }
+        }
         Save();
 
 		LeaderboardOptions leaderboardOptions = new GameObject().AddComponent<LeaderboardOptions>();

@@ -23,6 +23,7 @@ public class MenuFlowTests : MenuSceneTest {
 	private static void Opponent(Transform grid, string name, string team, string raceId, UIAtlas atlas) {
 		Build<OpponentTeamItem>(name, item => {
 			item.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
+			item.gameObject.AddComponent<UIEventForwarder>();
 			item.gameObject.AddComponent<OpponentTeamItemReference>().opponentTeamItem = item;
 			item.teamName = team;
 			item.country = "fra";
@@ -73,12 +74,13 @@ public class MenuFlowTests : MenuSceneTest {
 		return node.GetComponent<UILabel>() != null ? node.GetComponent<UILabel>().text : node.GetComponent<UISprite>().spriteName;
 	}
 
-	private static float Offset(MagneticGrid grid) {
+	internal static float Offset(MagneticGrid grid) {
 		return grid.focusedItem.transform.position.x - grid.container.transform.parent.position.x;
 	}
 
-	// The items show their opponent's data and best time; the focused one is centred; its leaderboard button
-	// saves the carousel and opens that race's best times, whose back restores it; Back returns to the main menu.
+	// The items show their opponent's data and best time; a wheel scroll steps the focus, which is centred; its
+	// leaderboard button saves the carousel and opens that race's best times, whose back restores it; Back returns
+	// to the main menu.
 	[Fact]
 	public void CarouselCentresTheFocusedOpponentAndComesBackFromItsLeaderboard() {
 		StartGame();
@@ -110,7 +112,8 @@ public class MenuFlowTests : MenuSceneTest {
 		Assert.Equal(MagneticGrid.ScrollState.Stopped, grid.scrollState);
 		Assert.Equal("Item 0", grid.focusedItem.name);
 		Assert.InRange(Offset(grid), -0.01f, 0.01f);
-		grid.focusedItemIndex = 1;
+		grid.focusedItem.SendMessage("OnScroll", -0.1f);
+		Assert.Equal("Item 1", grid.focusedItem.name);
 		Frames(1);
 		Assert.Equal(MagneticGrid.ScrollState.Scrolling, grid.scrollState);
 		Frames(40);
@@ -129,6 +132,14 @@ public class MenuFlowTests : MenuSceneTest {
 		Assert.Equal("Item 1", menu.opponentGrid.focusedItem.name);
 		Assert.Equal(MagneticGrid.ScrollState.Stopped, menu.opponentGrid.scrollState);
 		Assert.Equal(panel, menu.opponentGrid.container.transform.position);
+		// a side card's button opens its own race's board, whose back returns to that card
+		menu.opponentGrid.GetItem(2).GetComponent<OpponentTeamItem>().className = "Finn";
+		Click(menu.opponentGrid.GetItem(2).transform.Find("Leaderboard").GetComponent<MenuButton>());
+		leaderboard = (LeaderboardMenu)Object.FindObjectOfType(typeof(LeaderboardMenu));
+		Assert.Equal("FINN", leaderboard.title.text);
+		Click(leaderboard.backButton);
+		menu = (QuickRaceMenu)Object.FindObjectOfType(typeof(QuickRaceMenu));
+		Assert.Equal("Item 2", menu.opponentGrid.focusedItem.name);
 		Click(menu.backButton);
 		Assert.Equal(new[] { "Game Menu" }, loaded);
 		Frames(30);
@@ -263,8 +274,18 @@ public class OpponentSelectionTests : RaceSceneTest {
 		EngineHost.levels["Game Instructions"] = () => loaded.Add("Game Instructions");
 		StartGame();
 		QuickRaceMenu menu = MenuFlowTests.QuickRaceMenu();
-		menu.opponentGrid.focusedItemIndex = 1;
+		MagneticGrid grid = menu.opponentGrid;
 		Frames(40);
+		// a drag left by a card's width, held on the way: the panel follows the finger and focuses the nearest card
+		grid.GetItem(0).SendMessage("OnPress", true);
+		grid.GetItem(0).SendMessage("OnDrag", new Vector2(-60, 0));
+		Frames(10);
+		Assert.InRange(MenuFlowTests.Offset(grid), -0.17f, -0.14f);
+		grid.GetItem(0).SendMessage("OnDrag", new Vector2(-140, 0));
+		grid.GetItem(0).SendMessage("OnPress", false);
+		Assert.Equal("Item 1", grid.focusedItem.name);
+		Frames(40);
+		Assert.InRange(MenuFlowTests.Offset(grid), -0.01f, 0.01f);
 		menu.selectButton.gameObject.SendMessage("OnClick");
 		Frames(22);
 		Assert.Equal(new[] { "Race 3", "Game Instructions" }, loaded);
