@@ -139,7 +139,7 @@ public class AISkipper : MonoBehaviour
 		for (int i = 0; i < competitors.Count; i++)
 		{
 			Competitor opponent = competitors[i];
-			if (opponent != _competitor && GetDistanceBeforeImpact(opponent) < maxDistance && CompetitorHasPriority(opponent, GameManager.instance.wind))
+			if (opponent != _competitor && Mathf.Min(GetDistanceBeforeImpact(opponent), Vector3.Distance(transform.position, opponent.transform.position)) < maxDistance && CompetitorHasPriority(opponent, GameManager.instance.wind))
 			{
 				return opponent;
 			}
@@ -150,7 +150,10 @@ public class AISkipper : MonoBehaviour
 	
 	private bool CompetitorHasPriority(Competitor competitor, Wind wind)
 	{
-		return false;
+		// As the referee: on different tacks the starboard-tack boat, on the same tack the leeward boat
+		bool starboardTack = Vector3.Dot(competitor.transform.right, wind.transform.forward) <= 0;
+		if (starboardTack != Vector3.Dot(transform.right, wind.transform.forward) <= 0) return starboardTack;
+		return Vector3.Dot(competitor.transform.position - transform.position, wind.transform.forward) > 0;
 	}
 	
 	private float GetDistanceBeforeImpact(Competitor competitor)

@@ -96,6 +96,31 @@ public class RaceTests : RaceSceneTest {
 	}
 
 	[Fact]
+	public void AIOpponentGivesWayToAPlayerWithRightOfWayOnly() {
+		BuildRace();
+		Frames(1);
+		player.rigidbody.isKinematic = true;
+		// to the gate on starboard tack (heading -x), it holds its course at the player standing 11 m ahead on port tack
+		Cross(-1, 45);
+		var heading = opponent.transform.forward;
+		Frames(50 * 4);
+		Assert.True(Vector3.Angle(heading, opponent.transform.forward) < 20);
+		// on port tack, it keeps clear of the player standing 11 m ahead on starboard tack and goes through the gate
+		Cross(1, 270);
+		for (int i = 0; i < 50 * 40 && opponent.targetedCheckPoint == gate; i++) Frames(1);
+		Assert.Same(passBy, opponent.targetedCheckPoint);
+		Assert.DoesNotContain(Data(opponent).penalties, p => p.hitObject == player);
+	}
+
+	// Once the opponent sails to the gate on the tack that heads it toward x's sign, parks the player 11 m ahead of it.
+	void Cross(float sign, float playerHeading) {
+		player.transform.position = new Vector3(-200, 0, 0);
+		for (int i = 0; i < 50 * 60 && (opponent.targetedCheckPoint != gate || opponent.transform.forward.x * sign < 0.5f); i++) Frames(1);
+		player.transform.position = opponent.transform.position + opponent.transform.forward * 11;
+		player.transform.rotation = Quaternion.Euler(0, playerHeading, 0);
+	}
+
+	[Fact]
 	public void CollectedBonusCountsOnceForTheCollectingBoat() {
 		BuildRace();
 		Sail(player, new Vector3(3, 0, -8), new Vector3(3, 0, 35), new Vector3(3, 0, 20), new Vector3(3, 0, 35));

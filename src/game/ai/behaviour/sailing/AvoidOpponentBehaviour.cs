@@ -26,7 +26,7 @@ namespace game.ai.behaviour.sailing
 			Vector3 myPosition = _skipper.transform.position;
 			Vector3 opponentPosition = _opponnent.transform.position;
 			Vector3 normal = (Vector3.Dot(myPosition - opponentPosition, opponentRight) > 0) ? opponentRight : -opponentRight;
-			Vector3 intermediateDirection = normal + opponentDirection;
+			Vector3 intermediateDirection = normal - opponentDirection;
 			Vector3 headingPosition = opponentPosition + intermediateDirection * _skipper.skills.unsecureDistanceToOpponentThreshold;
 			_headingBehaviour.heading = headingPosition - myPosition;
 			
