@@ -204,13 +204,7 @@ public class MagneticGrid : MonoBehaviour
         if (scrollState == ScrollState.Scrolling && !_pressed)
         {
             float requiredTranslation = _containerCenter.x - focusedItem.transform.position.x;
-            Vector3 translationOffset = new Vector3(requiredTranslation * speedFactor, 0, 0);
-            container.transform.localPosition += translationOffset;
-            // The clip range is shifted by the opposite amount so the visible window stays in
-            // place while its contents move.
-            Vector4 newClipRange = container.clipRange;
-            newClipRange.x -= translationOffset.x;
-            container.clipRange = newClipRange;
+            MoveContainer(requiredTranslation * speedFactor);
 
             if (Mathf.Abs(requiredTranslation) < EPSILON)
             {
@@ -219,12 +213,19 @@ public class MagneticGrid : MonoBehaviour
         }
     }
 
+    private void MoveContainer(float offsetX)
+    {
+        container.transform.localPosition += new Vector3(offsetX, 0, 0);
+        // The clip range is shifted by the opposite amount so the visible window stays in
+        // place while its contents move.
+        Vector4 newClipRange = container.clipRange;
+        newClipRange.x -= offsetX;
+        container.clipRange = newClipRange;
+    }
+
     private void OnItemDragged(UIEventForwarder forwarder, Vector2 delta)
     {
-        container.transform.localPosition += new Vector3(delta.x, 0, 0);
-        Vector4 newClipRange = container.clipRange;
-        newClipRange.x -= delta.x;
-        container.clipRange = newClipRange;
+        MoveContainer(delta.x);
         // The focus follows the item nearest the centre, which Update centres once the item is released.
         int nearestIndex = focusedItemIndex;
         for (int index = 0; index < itemCount; index++)
