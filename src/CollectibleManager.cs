@@ -64,6 +64,7 @@ public class CollectibleManager : MonoBehaviour
     private void OnObjectCollected(GameObject collectorObject, Collectible collectedObject)
     {
         Competitor bot = collectorObject.GetComponent<Competitor>();
+        if (bot == null) bot = collectorObject.GetComponentInParents<Competitor>();
         float amount = collectedObject.value;
 
         _collectedObjectCount[bot] = GetCollectedObjectCount(bot) + 1;

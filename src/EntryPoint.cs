@@ -74,7 +74,7 @@ public class EntryPoint : MonoBehaviour {
         }
     }
 
-    void OnPress() {
+    void LateUpdate() {
         if (Input.GetKeyDown(KeyCode.Escape)) {
             Application.Quit();
         }

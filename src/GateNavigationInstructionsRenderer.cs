@@ -17,6 +17,7 @@ public class GateNavigationInstructionsRenderer : NavigationInstructionsRenderer
   private Arrow.Location _previousRightArrowLocation;
 
   private Mesh _line;
+  private float _previousScale;
 
   private Gate _gate;
 
@@ -77,6 +78,7 @@ public class GateNavigationInstructionsRenderer : NavigationInstructionsRenderer
         arrowLocation: arrowLocation
       );
 
+      if (_leftArrow != null) Destroy(_leftArrow);
       _leftArrow = MeshHelper.CreateMesh(geometry);
       _previousLeftArrowLocation = arrowLocation;
     }
@@ -96,6 +98,7 @@ public class GateNavigationInstructionsRenderer : NavigationInstructionsRenderer
         arrowLocation: arrowLocation
       );
 
+      if (_rightArrow != null) Destroy(_rightArrow);
       _rightArrow = MeshHelper.CreateMesh(geometry);
       _previousRightArrowLocation = arrowLocation;
     }
@@ -104,7 +107,7 @@ public class GateNavigationInstructionsRenderer : NavigationInstructionsRenderer
 
   private Mesh GetLine(Vector3 start, Vector3 end, float scale)
   {
-    if (_line == null || start != _previousLeftPosition || end != _previousRightPosition)
+    if (_line == null || start != _previousLeftPosition || end != _previousRightPosition || scale != _previousScale)
     {
       var geometry = GeometryHelper.CreateDashedLine(
         width: 0.2f * scale,
@@ -115,10 +118,12 @@ public class GateNavigationInstructionsRenderer : NavigationInstructionsRenderer
         up: Vector3.up
       );
 
+      if (_line != null) Destroy(_line);
       _line = MeshHelper.CreateMesh(geometry);
 
       _previousLeftPosition = start;
       _previousRightPosition = end;
+      _previousScale = scale;
     }
 
     return _line;

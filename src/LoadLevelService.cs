@@ -63,7 +63,12 @@ public class LoadLevelService : MonoBehaviour, Service
 
     private IEnumerator LoadLevelInternal(LoadRequest loadRequest)
     {
-        yield return LoadDeviceSpecificLevel(loadRequest);
+        AsyncOperation asyncOperation = LoadDeviceSpecificLevel(loadRequest);
+        if (asyncOperation == null)
+        {
+            yield break;
+        }
+        yield return asyncOperation;
         print("Level loaded '" + loadRequest.levelName + "'");
 
         if (loadRequest.levelLoadedDelegate != null)

@@ -118,7 +118,7 @@ public class Locator : MonoBehaviour
 		if (distance > maxDistanceFromCenter)
 		{
 			// Outside of display area
-			DrawBorderLocator(GetClampedPosition(position, displayArea), angle, scale, 1.0f);
+			DrawBorderLocator(GetClampedPosition(position, displayArea), angle, scale, alpha);
 		}
 		else if (distance > maxDistanceFromCenter - visibilityRange)
 		{
@@ -127,12 +127,12 @@ public class Locator : MonoBehaviour
 			var fadedAlpha = alpha * positionFailOff;
 			
 			DrawOnScreenLocator(position, scale, fadedAlpha);
-			DrawBorderLocator(GetClampedPosition(position, displayArea), angle, scale, 1.0f - fadedAlpha);
+			DrawBorderLocator(GetClampedPosition(position, displayArea), angle, scale, alpha - fadedAlpha);
 		}
 		else
 		{
 			// On screen
-			DrawOnScreenLocator(position, scale, 1.0f);
+			DrawOnScreenLocator(position, scale, alpha);
 		}
 	}
 	
@@ -172,6 +172,7 @@ public class Locator : MonoBehaviour
 		var size = scale * Camera.main.pixelWidth * new Vector2(1, (float)texture.height / texture.width);
 		
 		Graphics.DrawTexture(new Rect(position.x - size.x / 2, position.y, size.x, size.y), texture, material);
+		if (material != borderMaterial) Destroy(material);
 		
 		GUI.matrix = previousGUIMatrix;
 	}
@@ -189,6 +190,7 @@ public class Locator : MonoBehaviour
 		var size = scale * Camera.main.pixelWidth * new Vector2(1, (float)texture.height / texture.width);
 		
 		Graphics.DrawTexture(new Rect(position.x - size.x / 2, position.y - size.y / 2, size.x, size.y), texture, material);
+		if (material != onScreenMaterial) Destroy(material);
 	}
 	
 	private Material GetAlphaFadedMaterial(Material material, float alpha)

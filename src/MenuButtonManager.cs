@@ -11,6 +11,7 @@ public class MenuButtonManager : MonoBehaviour
 
 	private MenuButton[] _buttons;
 	private ForceDisabledButtonState[] _originalButtonStates;
+	private MenuButton[] _modalButtons;
 	
 	
 	private void Start()
@@ -37,6 +38,7 @@ public class MenuButtonManager : MonoBehaviour
 	
 	public void SetModal(GameObject modalNode, bool isModal)
 	{
+		_modalButtons = isModal ? modalNode.GetComponentsInChildren<MenuButton>() : null;
 		ForceButtonsDisabled(isModal, modalNode.GetComponentsInChildren<MenuButton>());
 	}
 	
@@ -57,6 +59,8 @@ public class MenuButtonManager : MonoBehaviour
 	{
 		button.collider.enabled = true;
 		ForceButtonsDisabled(false);
+		// An open modal keeps the buttons behind it disabled
+		if (_modalButtons != null) ForceButtonsDisabled(true, _modalButtons);
 	}
 	
 	

@@ -1,6 +1,6 @@
 /*
  * Mirrors the material's texture horizontally whenever the object's world scale gains or loses a
- * negative axis, tracking the last state so it flips only on a change.
+ * mirror (an odd number of negative axes), tracking the last state so it flips only on a change.
  */
 using UnityEngine;
 
@@ -27,7 +27,7 @@ public class NegativeScaleTextureChangerOnXAxis : MonoBehaviour {
 	
 	private bool HasNegativeScaleComponent() {
 		Vector3 lossyScale = transform.lossyScale;
-		// Any negative axis counts, so two negative axes still read as negative.
-		return lossyScale.x < 0f || lossyScale.y < 0f || lossyScale.z < 0f;
+		// Two negative axes make a turn, not a mirror.
+		return lossyScale.x * lossyScale.y * lossyScale.z < 0f;
 	}
 }

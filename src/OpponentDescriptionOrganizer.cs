@@ -18,6 +18,7 @@ public class OpponentDescriptionOrganizer : MonoBehaviour
 	{
 		if (avatarPanel == null || descriptionPanel == null)
 		{
+			enabled = false;
 			return;
 		}
 		

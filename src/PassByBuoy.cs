@@ -27,6 +27,7 @@ public class PassByBuoy : Buoy
     if (_navArrow == null || _previousArrowLocation != arrowLocation)
     {
       var geometry  = GeometryHelper.CreateLineArrow(0.2f, Vector3.right - Vector3.forward, Vector3.right + Vector3.forward, Vector3.up, arrowLocation);
+      if (_navArrow != null) Destroy(_navArrow);
       _navArrow = MeshHelper.CreateMesh(geometry);
 
       _previousArrowLocation = arrowLocation;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using game.services;
 
@@ -7,6 +8,7 @@ public class PausableBehaviour : MonoBehaviour, game.Pausable {
 	
 	private bool _isKinematic;
 	private Vector3 _velocity;
+	private List<Behaviour> _pausedBehaviours = new List<Behaviour>();
 	
 	void Start () {
 		_isKinematic = (rigidbody == null)?true:rigidbody.isKinematic;
@@ -37,7 +39,9 @@ public class PausableBehaviour : MonoBehaviour, game.Pausable {
 		
 		Behaviour[] behaviours =  recursive? (GetComponentsInChildren<Behaviour>()):(GetComponents<Behaviour>());
 		for(int i=0; i<behaviours.Length; i++) {
-			behaviours[i].enabled = !paused;
+			// Only the behaviours that the pause disabled are enabled again
+			if(paused && behaviours[i].enabled) _pausedBehaviours.Add(behaviours[i]);
+			if(paused || _pausedBehaviours.Remove(behaviours[i])) behaviours[i].enabled = !paused;
 		}
 	}
 }

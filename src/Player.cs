@@ -122,8 +122,6 @@ public class Player : MonoBehaviour {
 			optimality = 0;
 		}
 
-		optimality = virtualSpeed * Mathf.Abs(Mathf.Cos(sogOptimalAngleRad)) / optimalSpeed;
-
 		if (!optimal || Mathf.Abs(angle) > polar.optimalTackAngle) {
 			optimality = 1;
 		}

@@ -45,7 +45,7 @@ public class QuickRaceMenu : MonoBehaviour
 
     void OnScrollStateChanged(MagneticGrid grid, MagneticGrid.ScrollState scrollState)
     {
-        _menuButtonManager.ForceButtonsDisabled(false);
+        _menuButtonManager.ForceButtonsDisabled(scrollState == MagneticGrid.ScrollState.Scrolling);
     }
 
     void OnLeaderboardClicked(MenuButton button)

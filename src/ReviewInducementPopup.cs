@@ -20,8 +20,11 @@ public class ReviewInducementPopup : MonoBehaviour
 		acceptButton.clickedAndAnimatedEvent += OnAccepted;
 		rejectButton.clickedAndAnimatedEvent += OnRejected;
 		
-		_startScale = _visibilityTweener.from;
-		_endScale = _visibilityTweener.to;
+		if (_visibilityTweener != null)
+		{
+			_startScale = _visibilityTweener.from;
+			_endScale = _visibilityTweener.to;
+		}
 	}
 
 	private void OnDestroy()

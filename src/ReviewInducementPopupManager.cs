@@ -118,7 +118,7 @@ public class ReviewInducementPopupManager : MonoBehaviour
         else if (platform == RuntimePlatform.Android)
             return playStoreReviewURL;
         else
-            return string.Format("mailto:{0}", webReviewURL);        
+            return string.IsNullOrEmpty(webReviewURL) ? webReviewURL : string.Format("mailto:{0}", webReviewURL);        
     }
 
     string GetReviewInducementLocationMessage(RuntimePlatform platform )

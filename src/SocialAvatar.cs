@@ -36,6 +36,7 @@ public class SocialAvatar : MonoBehaviour
 	{
 		_socialService.smallAvatarChangedEvent -= OnAvatarChanged;
 		_socialService.largeAvatarChangedEvent -= OnAvatarChanged;
+		if (_socialAvatarTexture != null) Destroy(_socialAvatarTexture);
 	}
 
 	private void OnAvatarChanged(Texture2D avatar)
@@ -91,6 +92,8 @@ public class SocialAvatar : MonoBehaviour
 	{
 		if (socialAvatar.mainTexture != _socialAvatarTexture)
 		{
+			// The copy shown until now is released
+			if (socialAvatar.mainTexture != null) Destroy(socialAvatar.mainTexture);
 			socialAvatar.mainTexture = _socialAvatarTexture;
 		
 			var hasValidTexture = (_socialAvatarTexture != null);

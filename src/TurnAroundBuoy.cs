@@ -27,6 +27,7 @@ public class TurnAroundBuoy : Buoy
     if (_navArrow == null || _previousArrowLocation != arrowLocation)
     {
         var geometry  = GeometryHelper.CreateArcArrow(0.2f, Vector3.right, -Vector3.right, Mathf.PI, Vector3.up, arrowLocation);
+        if (_navArrow != null) Destroy(_navArrow);
         _navArrow = MeshHelper.CreateMesh(geometry);
 
         _previousArrowLocation = arrowLocation;

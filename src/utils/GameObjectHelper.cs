@@ -33,10 +33,11 @@ namespace utils {
 		
 		public static void SetActiveRecursive (this GameObject gameObject, bool active)
 		{
+			gameObject.active = active;
 			var enumerator = gameObject.transform.GetEnumerator ();
 			while (enumerator.MoveNext ()) {
 				var child = (Transform)enumerator.Current;
-				child.gameObject.active = active;
+				child.gameObject.SetActiveRecursive (active);
 			}
 		}
 		

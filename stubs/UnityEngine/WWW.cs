@@ -2,7 +2,7 @@
 // repeat exactly (the answer is there on the next frame, as on a fast network). Once isDone, bytes and
 // text hold the body, responseHeaders the headers (names upper-cased) and a "STATUS" line such as
 // "HTTP/1.1 200 OK", error the failure ("404 Not Found", or the connection's error). A coroutine may
-// yield it.
+// yield it. Dispose lets the answer go.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +11,7 @@ using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-	public class WWW {
+	public class WWW : IDisposable {
 		private static readonly HttpClient _client = new HttpClient();
 		private volatile bool _done;
 
@@ -32,6 +32,11 @@ namespace UnityEngine {
 		public string error { get; private set; }
 
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
+
+		public void Dispose() {
+			bytes = new byte[0];
+			responseHeaders.Clear();
+		}
 
 		private async Task Get(string url) {
 			try {

@@ -13,7 +13,7 @@ namespace game.race {
 		}
 
 		public Penalty CreatePenalty(Competitor competitor, CompetitorData competitorData, GameObject hitObject) {
-			var raceTime = competitorData.chronometer.GetCurrentTime();
+			var raceTime = competitorData.GetRaceTime();
 			var penalty = GetHitMarkPenalty(competitor, hitObject, raceTime);
 			if (penalty == null) penalty = GetHitTerrainPenalty(competitor, hitObject, raceTime);
 			if (penalty == null) penalty = GetPriorityPenalty(competitor, hitObject, raceTime);

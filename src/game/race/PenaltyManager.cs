@@ -27,7 +27,7 @@ namespace game.race {
 		}
 
 		public void UpdatePenalties(CompetitorData competitorData) {
-			var raceTime = competitorData.chronometer.GetCurrentTime();
+			var raceTime = competitorData.GetRaceTime();
 			for (int i = 0; i < competitorData.runningPenalties.Count; i++) {
 				var penalty = competitorData.runningPenalties[i];
 				if (penalty.raceTime + _penaltySettings.minTimeBetweenTwoIdenticalPenalties < raceTime) {

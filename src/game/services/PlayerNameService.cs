@@ -92,7 +92,7 @@ namespace game.services
 		    {
 		        _socialName = firstName + " " + lastName;
 		    }
-		    else if (firstName.Length + 2 <= maxNameLength)
+		    else if (firstName.Length + 3 <= maxNameLength)
 		    {
 		        _socialName = firstName + " " + lastName[0] + ".";
 		    }

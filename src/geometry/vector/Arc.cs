@@ -84,8 +84,10 @@ namespace geometry.vector {
 			return uv;
 		}
 
-		// The same count for the whole arc as for its quarter turns: a float error above a whole number of small arcs adds none
+		// An arc over a quarter turn counts the small arcs of its quarter turns and of the rest, as CreateTriangleStrip emits them;
+		// a float error above a whole number of small arcs adds none
 		private int GetSmallArcsCount(float arcAngle) {
+			if (Mathf.Abs(arcAngle) > (float) (Math.PI / 2)) return GetSmallArcsCount((float) (Math.PI / 2)) + GetSmallArcsCount(Mathf.Abs(arcAngle) - (float) (Math.PI / 2));
 			return Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(arcAngle) / maxAngleError - 1e-4f));
 		}
 

@@ -122,7 +122,7 @@ public class SailToPositionBehaviour : AIBehaviour {
 			Vector3 windUp = _windTransform.transform.up.normalized;
 			Vector3 windForward = _windTransform.transform.forward.normalized;
 			Vector3 leftOptimalHeading = Quaternion.AngleAxis (angle, windUp) * -windForward;
-			if (Mathf.Abs (Vector3.Dot (leftOptimalHeading, _maintainHeadingBehaviour.heading)) < RADIAL_TOLERANCE) {
+			if (MathHelper.DegToRad (Vector3.Angle (leftOptimalHeading, _maintainHeadingBehaviour.heading)) < RADIAL_TOLERANCE) {
 				return true;
 			}
 			bool rightSideOfTheWind = directionToWindRightDot > 0;
@@ -133,7 +133,7 @@ public class SailToPositionBehaviour : AIBehaviour {
 			}
 
 			Vector3 rightOptimalHeading = Quaternion.AngleAxis (angle, windUp) * -windForward;
-			return Mathf.Abs (Vector3.Dot (rightOptimalHeading, _maintainHeadingBehaviour.heading)) < RADIAL_TOLERANCE;
+			return MathHelper.DegToRad (Vector3.Angle (rightOptimalHeading, _maintainHeadingBehaviour.heading)) < RADIAL_TOLERANCE;
 		}
 
 		private Vector3 GetOptimalHeading (Vector3 windForward, Vector3 targetedDirection, float directionToWindDot, float directionToWindRightDot) {

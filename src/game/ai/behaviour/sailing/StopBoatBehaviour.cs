@@ -7,6 +7,8 @@ namespace game.ai.behaviour.sailing {
 	/// </summary>
 	public class StopBoatBehaviour : AIBehaviour {
 
+		private const float SPEED_THRESHOLD = 0.1f;
+
 		private AISkipper _skipper;
 		private readonly MaintainHeadingBehaviour _maintainHeadingBehaviour;
 
@@ -20,7 +22,7 @@ namespace game.ai.behaviour.sailing {
 		_maintainHeadingBehaviour.heading = -GameManager.instance.wind.transform.forward;
 		_maintainHeadingBehaviour.Update ();
 
-			return _skipper.competitor.rigidbody.velocity.magnitude <= 0f;
+			return _skipper.competitor.rigidbody.velocity.magnitude <= SPEED_THRESHOLD;
 	}
 
 	public void DrawDebug () {

@@ -41,6 +41,7 @@ namespace unity.uCommons.network.http {
 		public void Update() {
 			if (_request.isDone) {
 				OnResponseWWW(_request, _url);
+				_request.Dispose();
 				
 				UpdatableService us = ServiceRepository.GetService<UpdatableService>();
 				us.RemoveUpdatable(this);
@@ -55,12 +56,13 @@ namespace unity.uCommons.network.http {
 				request.responseHeaders.TryGetValue("STATUS", out status);
 				logger.Debug("status " + (status == null ? "null" : status));
 			
-				if ((status != null)  && (status.Contains("200") == false)) {
+				// Without a status line, a failed request has its error alone
+				if ((status != null) ? (status.Contains("200") == false) : !string.IsNullOrEmpty(request.error)) {
 					logger.Error("Request error (" + url + ") : " + request.error);
 					
-					string statusCode = status.Substring(9);
+					string statusCode = (status != null) ? status.Substring(9) : "-1";
 					int endCode = statusCode.IndexOf(' ');
-					statusCode = statusCode.Substring(0, endCode);
+					if (endCode >= 0) statusCode = statusCode.Substring(0, endCode);
 					
 					_responseHandler.OnError(int.Parse(statusCode), request.error);
 				} else {
