@@ -71,6 +71,6 @@ public class CollectibleManager : MonoBehaviour
         _collectedAmount[bot] = GetCollectedAmount(bot) + amount;
 
         string text = string.Format("Bonus\n{0}", TimeHelper.GetDeltaTimeString(amount)).ToUpper();
-        PlumeHelper.EmitMessagePlume(collectorObject, text, plumePrefab);
+        PlumeHelper.EmitMessagePlume(bot.gameObject, text, plumePrefab);
     }
 }

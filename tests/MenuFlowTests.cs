@@ -219,6 +219,7 @@ public class MenuFlowTests : MenuSceneTest {
 			p.gameObject.AddComponent<BoxCollider>();
 		});
 		AudioSource wake = Build<AudioSource>("Wake", null, boat.transform);
+		AudioSource horn = Build<AudioSource>("Horn", h => h.enabled = false, boat.transform);
 		Collectible bonus = Build<Collectible>("Bonus", c => {
 			c.objectAnimation = c.gameObject.AddComponent<Animation>();
 			c.gameObject.AddComponent<RestartableBehaviour>();
@@ -236,7 +237,7 @@ public class MenuFlowTests : MenuSceneTest {
 		Assert.False(boat.enabled || wake.enabled);
 		Click(menu.continueButton);
 		Assert.False(pause.paused || boat.rigidbody.isKinematic);
-		Assert.True(boat.enabled && wake.enabled);
+		Assert.True(boat.enabled && wake.enabled && !horn.enabled);
 		Assert.True(boat.transform.position.z > at.z);
 		Frames(30);
 		Assert.True(menu == null);

@@ -73,6 +73,17 @@ public class NetworkTests : GameTest {
 			}
 		}
 		Assert.Equal(new[] { "success " + RankingEvent, "success " + RankingEvent, "error 503 Service Unavailable", "error 503 Service Unavailable" }, listener.events);
+		// with the server gone, the ranking answers from the cache, then with the connection's error, which keeps the cache
+		using (var server = new TinyServer(utils.NetworkConstants.GAME_SERVER_URL, Ranking)) {
+			network.GetGlobalRanking(600f);
+			Exchange();
+		}
+		for (int i = 0; i < 2; i++) {
+			network.GetGlobalRanking(600f);
+			Exchange();
+		}
+		Assert.Equal(new[] { "success " + RankingEvent, "cache " + RankingEvent, "cache " + RankingEvent }, listener.events.Skip(4).Where(e => !e.StartsWith("error ")));
+		Assert.Equal(2, listener.events.Skip(4).Count(e => e.StartsWith("error ") && !e.Contains("No info")));
 	}
 
 	[Fact]

@@ -176,6 +176,13 @@ public class RaceReportTests : RaceSceneTest {
 		Frames(1);
 		Click(_report.raceReportAnimation.showSharePopupButton);
 		Assert.Equal("YOU WON A SILVER MEDAL COMPETING\nAGAINST OPPONENT.", _report.raceReportAnimation.shareScorePopup.popupTitle.text);
+		// the shown popup is modal until it has gone, even once its own button has been clicked
+		Frames(20);
+		Assert.False(_report.restartButton.collider.enabled);
+		Click(_report.raceReportAnimation.shareScorePopup.shareButton);
+		Assert.False(_report.restartButton.collider.enabled);
+		Frames(15);
+		Assert.True(_report.restartButton.collider.enabled);
 
 		RaceReportMenu report = _report;
 		Click(report.restartButton);

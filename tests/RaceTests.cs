@@ -1,6 +1,7 @@
 // Refereeing (job 9), penalties (job 10), the AI opponent (job 11) and bonuses (job 12), then the
 // checkpoint validation and geometry rules they rest on.
 using System.Collections.Generic;
+using System.Linq;
 using game.services;
 using UnityEngine;
 using Xunit;
@@ -92,6 +93,7 @@ public class RaceTests : RaceSceneTest {
 		Assert.Equal(5, data.chronometer.intermediateTimes.Count);
 		Frames(50 * 10);
 		Assert.True(opponent.rigidbody.velocity.magnitude < 0.5f);
+		Assert.True(new game.ai.behaviour.sailing.StopBoatBehaviour(opponent.GetComponent<AISkipper>()).Update());
 		Assert.True(Vector3.Dot(opponent.transform.forward, -wind.transform.forward) > 0.98f);
 	}
 
@@ -123,6 +125,8 @@ public class RaceTests : RaceSceneTest {
 	[Fact]
 	public void CollectedBonusCountsOnceForTheCollectingBoat() {
 		BuildRace();
+		// the bow's own collider, a child of the boat, reaches the bonus first
+		player.stem.AddComponent<BoxCollider>();
 		Sail(player, new Vector3(3, 0, -8), new Vector3(3, 0, 35), new Vector3(3, 0, 20), new Vector3(3, 0, 35));
 		Assert.Equal(1, collectibles.totalCollectableObjectCount);
 		Assert.Equal(1, collectibles.GetCollectedObjectCount(player));
@@ -202,5 +206,24 @@ public class RaceTests : RaceSceneTest {
 		Assert.Equal(new Vector2(5, 0), point);
 		Assert.False(utils.MathHelper.VectorsIntersect(Vector2.zero, Vector2.right, new Vector2(5, -5), Vector2.down, out point));
 		Assert.False(utils.MathHelper.VectorsIntersect(Vector2.zero, Vector2.right, new Vector2(-5, -5), Vector2.up, out point));
+	}
+
+	// An arrow's heads and stroke join into one strip whose triangles all face one way, none spanning two parts;
+	// an arc of any step has a texture coordinate for each vertex and ends at its end.
+	[Fact]
+	public void ShapesJoinIntoOneStripFacingOneWayAndArcsOfAnyStepEndAtTheirEnd() {
+		var strip = utils.GeometryHelper.CreateLineArrow(0.2f, Vector3.zero, new Vector3(0, 0, 4), Vector3.up, geometry.vector.Arrow.Location.Both).CreateTriangleStrip();
+		var facings = new List<float>();
+		for (int i = 0; i + 2 < strip.Length; i++) {
+			float facing = Vector3.Cross(strip[i + 1] - strip[i], strip[i + 2] - strip[i]).y * (i % 2 == 0 ? 1 : -1);
+			if (Mathf.Abs(facing) > 1e-6f) facings.Add(Mathf.Sign(facing));
+		}
+		Assert.Equal(new[] { 3 + 2 + 3, 1 }, new[] { facings.Count, facings.Distinct().Count() });
+
+		Vector3 end = Quaternion.AngleAxis(-100, Vector3.up) * Vector3.right;
+		var arc = new geometry.vector.Arc(Vector3.right, end, 100 * Mathf.Deg2Rad, Vector3.up, 0.2f, 40 * Mathf.Deg2Rad);
+		strip = arc.CreateTriangleStrip();
+		Assert.Equal(arc.CreateUVs().Length, strip.Length);
+		Assert.True(Vector3.Distance(end, (strip[strip.Length - 1] + strip[strip.Length - 2]) / 2) < 1e-4f);
 	}
 }

@@ -67,6 +67,12 @@ public class SailingTests : RaceSceneTest {
 		Frames(1000);
 		Assert.Equal(30, wind.speed, 3);
 		Assert.True(player.rigidbody.velocity.magnitude > 1.4f * reach);
+		// the direction varies within its bias about the base direction, period after period
+		wind.maxDirectionBias = new Vector3(0, 30, 0);
+		wind.directionChangePeriod = 1;
+		float widest = 0;
+		for (int i = 0; i < 50 * 30; i++, Frames(1)) widest = Mathf.Max(widest, Vector3.Angle(wind.transform.forward, -Vector3.forward));
+		Assert.InRange(widest, 10, 30.01f);
 	}
 
 	[Fact]

@@ -7,7 +7,7 @@ namespace game.ai.behaviour.sailing {
 	/// </summary>
 	public class StopBoatBehaviour : AIBehaviour {
 
-		private const float SPEED_THRESHOLD = 0.1f;
+		private const float SPEED_THRESHOLD = 0.5f; // m/s, about a knot
 
 		private AISkipper _skipper;
 		private readonly MaintainHeadingBehaviour _maintainHeadingBehaviour;
