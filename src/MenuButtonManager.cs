@@ -38,8 +38,9 @@ public class MenuButtonManager : MonoBehaviour
 	
 	public void SetModal(GameObject modalNode, bool isModal)
 	{
-		_modalButtons = isModal ? modalNode.GetComponentsInChildren<MenuButton>() : null;
-		ForceButtonsDisabled(isModal, modalNode.GetComponentsInChildren<MenuButton>());
+		MenuButton[] modalButtons = modalNode.GetComponentsInChildren<MenuButton>();
+		_modalButtons = isModal ? modalButtons : null;
+		ForceButtonsDisabled(isModal, modalButtons);
 	}
 	
 	
