@@ -1,4 +1,4 @@
-// The leaderboard menu (job 16) against the score server stand-in.
+// The leaderboard menu against the score server stand-in.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

@@ -1,4 +1,4 @@
-// The opponent carousel (job 5), the game instructions (job 6) and the pause menu (job 14).
+// The opponent carousel, the game instructions and the pause menu.
 using System.Collections.Generic;
 using System.Linq;
 using game.services;
@@ -263,7 +263,7 @@ public class MenuFlowTests : MenuSceneTest {
 	}
 }
 
-// Select, through the race level that RaceScene builds (job 5).
+// Select, through the race level that RaceScene builds.
 public class OpponentSelectionTests : RaceSceneTest {
 	[Fact]
 	public void SelectLoadsTheFocusedOpponentsRaceAndTheInstructions() {

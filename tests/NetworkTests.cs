@@ -1,4 +1,4 @@
-// Score server round trip (job 17), the cache check TestWWWCache (job 25), and the rules they rest on:
+// Score server round trip, the cache check TestWWWCache, and the rules they rest on:
 // the query's building and encoding, the parsing of answers, what the cache keeps.
 using System;
 using System.Collections.Generic;

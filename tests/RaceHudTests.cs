@@ -1,4 +1,4 @@
-// The race HUD and cameras (job 13).
+// The race HUD and cameras.
 using System.Collections.Generic;
 using game.services;
 using UnityEngine;

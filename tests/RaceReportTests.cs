@@ -1,4 +1,4 @@
-// The race report (job 15), then the ordering rules it rests on.
+// The race report, then the ordering rules it rests on.
 using System;
 using System.Collections.Generic;
 using System.Linq;

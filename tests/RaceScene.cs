@@ -1,4 +1,4 @@
-// The race scene, built as a race level holds it, for the race tests (jobs 7-15). Derive from RaceSceneTest:
+// The race scene, built as a race level holds it, for the race tests. Derive from RaceSceneTest:
 //   BuildRace()         starts the services (StartGame) unless started, then builds and wakes the scene:
 //                       wind blowing toward -z (20 knots, steady unless its bias fields are set), course
 //                       start line (z 0, crossed toward +z) -> gate (ExitFrom, z 60: through it, round a mark back)

@@ -1,4 +1,4 @@
-// Refereeing (job 9), penalties (job 10), the AI opponent (job 11) and bonuses (job 12), then the
+// Refereeing, penalties, the AI opponent and bonuses, then the
 // checkpoint validation and geometry rules they rest on.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Steering (job 7) and sailing (job 8), and the polar they rest on.
+// Steering and sailing, and the polar they rest on.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Scores kept in the encrypted preferences (job 18), and the preference rules they rest on.
+// Scores kept in the encrypted preferences, and the preference rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;

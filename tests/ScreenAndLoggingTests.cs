@@ -1,4 +1,4 @@
-// Screen fitting (job 23) and logging (job 24).
+// Screen fitting and logging.
 using System;
 using System.Collections.Generic;
 using System.IO;
