@@ -12,23 +12,23 @@ namespace utils {
 		}
 		
 		public static T GetFirstElem<T>(Type enumType) {
-			T[] array = (T[])Enum.GetValues(enumType);
-			return array[0];
+			T[] values = (T[])Enum.GetValues(enumType);
+			return values[0];
 		}	
 		
 		public static T GetLastElem<T>(Type enumType) {
-			T[] array = (T[])Enum.GetValues(enumType);
-			return array[array.Length - 1];
+			T[] values = (T[])Enum.GetValues(enumType);
+			return values[values.Length - 1];
 		}		
 		
 		public static T GetNextElem<T>(Type enumType, T current) {
-			T[] array = (T[])Enum.GetValues(enumType);
-			for (int i = 0; i < array.Length - 1; ++i) {
-				if (array[i].Equals(current)) {
-					return array[i+1];
+			T[] values = (T[])Enum.GetValues(enumType);
+			for (int i = 0; i < values.Length - 1; ++i) {
+				if (values[i].Equals(current)) {
+					return values[i+1];
 				}
 			}
-			return array[array.Length - 1];
+			return values[values.Length - 1];
 		}
 	}
 }

@@ -65,17 +65,16 @@ namespace commons.logging
 
 		private void Log(LogLevel level, string text, Exception e)
 		{
-			string text2 = text;
 			if (e != null)
 			{
 				// An exception adds its type name, message and stack trace on the following lines,
 				// for example "load failed\nIOException : ..." followed by the trace.
-				text2 = text2 + "\n" + e.GetType().Name + " : " + e.Message + "\n" + e.StackTrace;
+				text = text + "\n" + e.GetType().Name + " : " + e.Message + "\n" + e.StackTrace;
 			}
 			// The elapsed time is cut to whole milliseconds, so 1.5 s after the reference time
 			// gives a timestamp of 1500.
-			TimeSpan timeSpan = DateTime.Now.Subtract(_referenceTime);
-			AppendEntry(new LogEntry(level, (long)timeSpan.TotalMilliseconds, _type.Name, text2));
+			TimeSpan elapsed = DateTime.Now.Subtract(_referenceTime);
+			AppendEntry(new LogEntry(level, (long)elapsed.TotalMilliseconds, _type.Name, text));
 		}
 
 		private void AppendEntry(LogEntry entry)

@@ -26,12 +26,12 @@ namespace commons.network
 
 		public void AddParameterIfAbsent(string key, object value)
 		{
-			NetworkRequestParameter item = new NetworkRequestParameter(key, value);
+			NetworkRequestParameter parameter = new NetworkRequestParameter(key, value);
 			// Only a match on both name and value counts, so the same name with a different value
 			// is still added.
-			if (!_parameters.Contains(item))
+			if (!_parameters.Contains(parameter))
 			{
-				_parameters.Add(item);
+				_parameters.Add(parameter);
 			}
 		}
 

@@ -39,29 +39,29 @@ namespace commons.services
 		{
 			// The key is encoded exactly as in SaveValue so the lookup reaches the saved entry. A
 			// missing entry returns null without decoding.
-			string text = _delegate.LoadValue(EncodeText(key));
-			if (text != null)
+			string storedValue = _delegate.LoadValue(EncodeText(key));
+			if (storedValue != null)
 			{
-				return DecodeText(text);
+				return DecodeText(storedValue);
 			}
 			return null;
 		}
 
 		public byte[] LoadBinaryValue(string key)
 		{
-			byte[] array = _delegate.LoadBinaryValue(EncodeText(key));
-			if (array == null)
+			byte[] storedBytes = _delegate.LoadBinaryValue(EncodeText(key));
+			if (storedBytes == null)
 			{
 				return null;
 			}
-			return DecodeBytes(array);
+			return DecodeBytes(storedBytes);
 		}
 
 		private string DecodeText(string encodedValue)
 		{
-			byte[] bytes = Convert.FromBase64String(encodedValue);
-			byte[] bytes2 = DecodeBytes(bytes);
-			return Encoding.UTF8.GetString(bytes2);
+			byte[] encodedBytes = Convert.FromBase64String(encodedValue);
+			byte[] decodedBytes = DecodeBytes(encodedBytes);
+			return Encoding.UTF8.GetString(decodedBytes);
 		}
 
 		private static byte[] DecodeBytes(byte[] bytes)
@@ -71,32 +71,32 @@ namespace commons.services
 
 		private static string EncodeText(string rawText)
 		{
-			byte[] bytes = Encoding.UTF8.GetBytes(rawText);
-			byte[] inArray = EncodeBytes(bytes);
-			return Convert.ToBase64String(inArray);
+			byte[] rawBytes = Encoding.UTF8.GetBytes(rawText);
+			byte[] encodedBytes = EncodeBytes(rawBytes);
+			return Convert.ToBase64String(encodedBytes);
 		}
 
 		private static byte[] EncodeBytes(byte[] bytes)
 		{
 			// A new transform on each call restarts the key stream at offset 0. Sharing one
 			// transform would shift the key for every later call.
-			XORCryptoTransform xORCryptoTransform = new XORCryptoTransform(CreateCryptoKey(ENCODING_KEY, 32));
-			byte[] array = new byte[bytes.Length];
-			xORCryptoTransform.TransformBlock(bytes, 0, bytes.Length, array, 0);
-			return array;
+			XORCryptoTransform transform = new XORCryptoTransform(CreateCryptoKey(ENCODING_KEY, 32));
+			byte[] result = new byte[bytes.Length];
+			transform.TransformBlock(bytes, 0, bytes.Length, result, 0);
+			return result;
 		}
 
 		private static byte[] CreateCryptoKey(string inputKey, int keySize)
 		{
 			// Each character is mapped to a byte, and the bytes are repeated cyclically to fill
 			// keySize, so [a,b,c] with a size of 5 gives [a,b,c,a,b].
-			byte[] array = Array.ConvertAll(inputKey.ToCharArray(), MagicalyConvertCharToByte);
-			byte[] array2 = new byte[keySize];
+			byte[] charBytes = Array.ConvertAll(inputKey.ToCharArray(), MagicalyConvertCharToByte);
+			byte[] key = new byte[keySize];
 			for (int i = 0; i < keySize; i++)
 			{
-				array2[i] = array[i % array.Length];
+				key[i] = charBytes[i % charBytes.Length];
 			}
-			return array2;
+			return key;
 		}
 
 		private static byte MagicalyConvertCharToByte(char charValue)
@@ -156,23 +156,23 @@ namespace commons.services
 			{
 				// Both ends are clamped to the buffer lengths. The loop stops when either buffer
 				// runs out and returns the number of bytes actually written.
-				int num = Math.Min(inputBuffer.Length, inputOffset + inputCount);
-				int num2 = Math.Min(outputBuffer.Length, outputOffset + inputCount);
-				int num3 = 0;
-				while (inputOffset < num && outputOffset < num2)
+				int inputEnd = Math.Min(inputBuffer.Length, inputOffset + inputCount);
+				int outputEnd = Math.Min(outputBuffer.Length, outputOffset + inputCount);
+				int written = 0;
+				while (inputOffset < inputEnd && outputOffset < outputEnd)
 				{
 					outputBuffer[outputOffset++] = (byte)(inputBuffer[inputOffset++] ^ _key[_keyOffset]);
 					_keyOffset = (_keyOffset + 1) % _key.Length;
-					num3++;
+					written++;
 				}
-				return num3;
+				return written;
 			}
 
 			public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount)
 			{
-				byte[] array = new byte[inputCount];
-				TransformBlock(inputBuffer, inputOffset, inputCount, array, 0);
-				return array;
+				byte[] outputBuffer = new byte[inputCount];
+				TransformBlock(inputBuffer, inputOffset, inputCount, outputBuffer, 0);
+				return outputBuffer;
 			}
 
 			public void Dispose()

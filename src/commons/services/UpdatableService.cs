@@ -24,9 +24,9 @@ namespace commons.services
 			// Walking backwards lets an updatable remove itself during its Update without skipping
 			// the next one.
 			int count = _updatables.Count;
-			for (int num = count - 1; num >= 0; num--)
+			for (int i = count - 1; i >= 0; i--)
 			{
-				_updatables[num].Update();
+				_updatables[i].Update();
 			}
 		}
 	}

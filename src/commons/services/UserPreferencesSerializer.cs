@@ -13,12 +13,12 @@ namespace commons.services
 	{
 		public static UserPreferencesBinaryReader GetReader(UserPreferenceService userPreferenceService, string key, int formatVersion)
 		{
-			byte[] array = userPreferenceService.LoadBinaryValue(key);
+			byte[] storedBytes = userPreferenceService.LoadBinaryValue(key);
 			// When no value is stored, the result is a null reader, so callers must handle the
 			// case where nothing has been saved yet.
-			if (array != null)
+			if (storedBytes != null)
 			{
-				return new UserPreferencesBinaryReader(new BinaryReader(new MemoryStream(array)), formatVersion);
+				return new UserPreferencesBinaryReader(new BinaryReader(new MemoryStream(storedBytes)), formatVersion);
 			}
 			return null;
 		}
@@ -37,10 +37,10 @@ namespace commons.services
 		{
 			_reader = binaryReader;
 			// The version is the first Int32 of the blob, as written by the writer's constructor.
-			int num = _reader.ReadInt32();
-			if (num != formatVersion)
+			int savedVersion = _reader.ReadInt32();
+			if (savedVersion != formatVersion)
 			{
-				LoggerManager.GetLogger(typeof(UserPreferencesBinaryReader)).Warn("invalid save format : " + num + ". Expecting " + formatVersion);
+				LoggerManager.GetLogger(typeof(UserPreferencesBinaryReader)).Warn("invalid save format : " + savedVersion + ". Expecting " + formatVersion);
 			}
 		}
 
@@ -73,8 +73,8 @@ namespace commons.services
 		{
 			// A leading boolean marks whether a string follows, as WriteString writes it, so null
 			// round-trips.
-			bool flag = _reader.ReadBoolean();
-			if (flag)
+			bool hasString = _reader.ReadBoolean();
+			if (hasString)
 			{
 				return _reader.ReadString();
 			}

@@ -33,14 +33,14 @@ namespace commons.utils
 				}
 				else
 				{
-					string text = b.ToString("X");
+					string hex = b.ToString("X");
 					stringBuilder.Append('%');
 					// "X" gives one digit for values below 16, so a byte of 10 is padded to %0A.
-					if (text.Length == 1)
+					if (hex.Length == 1)
 					{
 						stringBuilder.Append('0');
 					}
-					stringBuilder.Append(text);
+					stringBuilder.Append(hex);
 				}
 			}
 			return stringBuilder.ToString();
@@ -49,10 +49,9 @@ namespace commons.utils
 		public static string ComputeSHA256(string toEncode)
 		{
 			HashAlgorithm hashAlgorithm = new SHA256Managed();
-			byte[] array = hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(toEncode));
+			byte[] hash = hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(toEncode));
 			StringBuilder stringBuilder = new StringBuilder();
-			byte[] array2 = array;
-			foreach (byte b in array2)
+			foreach (byte b in hash)
 			{
 				// Padding keeps two digits per byte, so the digest is 64 hex characters.
 				stringBuilder.Append(b.ToString("X").PadLeft(2, '0'));

@@ -64,9 +64,9 @@ namespace game.services
 				return;
 			}
 
-			var obj = new GameObject(Application.loadedLevelName);
-			UnityEngine.Object.DontDestroyOnLoad(obj);
-			obj.tag = "AutoStartLevelTrick";
+			var autoStartMarker = new GameObject(Application.loadedLevelName);
+			UnityEngine.Object.DontDestroyOnLoad(autoStartMarker);
+			autoStartMarker.tag = "AutoStartLevelTrick";
 
             Application.LoadLevel("EntryPoint");
 		}

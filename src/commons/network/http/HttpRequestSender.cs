@@ -22,22 +22,21 @@ namespace commons.network.http
 		public void Send(NetworkRequest request, NetworkResponseHandler handler, bool useCache)
 		{
 			List<NetworkRequest.NetworkRequestParameter> parameters = request.GetParameters();
-			string text = _serverUrl + request.serviceName;
+			string url = _serverUrl + request.serviceName;
 			if (parameters.Count > 0)
 			{
 				// The first parameter gets "?" and later ones "&", so a=1 and b="x y" give
 				// "<server><service>?a=1&b=x+y".
-				string text2 = "?";
-				foreach (NetworkRequest.NetworkRequestParameter item in parameters)
+				string separator = "?";
+				foreach (NetworkRequest.NetworkRequestParameter parameter in parameters)
 				{
-					string text3 = text;
 					// Concatenating with the empty string turns the value into text, and a null
 					// value into an empty one. Only the value is URL-encoded, not the name.
-					text = text3 + text2 + item.name + "=" + UrlEncoder.UrlEncode(string.Empty + item.value);
-					text2 = "&";
+					url = url + separator + parameter.name + "=" + UrlEncoder.UrlEncode(string.Empty + parameter.value);
+					separator = "&";
 				}
 			}
-			HttpRequest httpRequest = _requestFactory.CreateRequest(text, handler, useCache);
+			HttpRequest httpRequest = _requestFactory.CreateRequest(url, handler, useCache);
 			httpRequest.Start();
 		}
 	}

@@ -77,7 +77,7 @@ namespace game.services.networkScore
                         playerScore = reader.ReadContentAsInt();
                     }
 
-                    scores.Add(new RankingElement(playerName, playerScore / 1000f));
+                    scores.Add(new RankingElement(playerName, playerScore / NetworkScoreService.SECONDS_TO_MILLISECONDS));
                 }
             }
         }
