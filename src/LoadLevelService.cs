@@ -103,9 +103,9 @@ public class LoadLevelService : MonoBehaviour, Service
     private static List<string> GetLevelNamePrefixesForDevice()
     {
         print("Selecting default resources");
-        var list = new List<string>();
-        list.Add(string.Empty);
+        var prefixes = new List<string>();
+        prefixes.Add(string.Empty);
 
-        return list;
+        return prefixes;
     }
 }

@@ -138,10 +138,10 @@ public class MagneticGrid : MonoBehaviour
         container = GameObjectHelper.GetComponentInParents<UIPanel>(gameObject);
         for (int index = 0; index < gameObject.transform.childCount; index++)
         {
-            BoxCollider childComponent = gameObject.transform.GetChild(index).gameObject.GetComponent<BoxCollider>();
-            if (childComponent != null)
+            BoxCollider childCollider = gameObject.transform.GetChild(index).gameObject.GetComponent<BoxCollider>();
+            if (childCollider != null)
             {
-                _items.Add(childComponent);
+                _items.Add(childCollider);
             }
         }
         // Items follow name order, not hierarchy order, so the indices used for focus and GetItem

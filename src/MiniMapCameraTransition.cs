@@ -18,7 +18,7 @@ public class MiniMapCameraTransition
 	public void Start(UnityEngine.Camera camera, float duration)
 	{
 		_animation.Start(duration);
-		_transformTransition.Start(((Component)camera).transform, duration);
+		_transformTransition.Start(camera.transform, duration);
 		_startOrthographicSize = camera.orthographicSize;
 	}
 
@@ -27,7 +27,7 @@ public class MiniMapCameraTransition
 	/// </summary>
 	public void Update(float dt, UnityEngine.Camera camera, UnityEngine.Vector3 targetPosition, UnityEngine.Quaternion targetRotation, float targetOrthographicSize)
 	{
-		_transformTransition.Update(dt, ((Component)camera).transform, targetPosition, targetRotation);
+		_transformTransition.Update(dt, camera.transform, targetPosition, targetRotation);
 		_animation.Update(dt);
 		camera.orthographicSize = Mathf.Lerp(_startOrthographicSize, targetOrthographicSize, _animation.GetValue());
 	}

@@ -15,15 +15,15 @@ public class OrCondition : Condition
 
 	public override bool Test()
 	{
-		bool flag = false;
+		bool anyPassed = false;
 		using (List<Condition>.Enumerator enumerator = conditions.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				// Every condition is still tested after one has passed.
-				flag |= enumerator.Current.Test();
+				anyPassed |= enumerator.Current.Test();
 			}
 		}
-		return flag;
+		return anyPassed;
 	}
 }

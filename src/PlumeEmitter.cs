@@ -186,8 +186,8 @@ public class PlumeEmitter : MonoBehaviour
 	{
 		var screenPoint = referenceCamera.WorldToScreenPoint(plumePosition);
 		var scaleFactor = renderCamera.pixelHeight / referenceCamera.pixelHeight;
-		var offset = new Vector3(renderCamera.pixelWidth / 2.0f, renderCamera.pixelHeight / 2.0f, 0.0f);
+		var screenCenter = new Vector3(renderCamera.pixelWidth / 2.0f, renderCamera.pixelHeight / 2.0f, 0.0f);
 		
-		return screenPoint * scaleFactor - offset;
+		return screenPoint * scaleFactor - screenCenter;
 	}
 }

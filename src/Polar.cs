@@ -40,15 +40,15 @@ public class Polar : MonoBehaviour
     {
         referenceApparentWindKnotSpeed = 20f;
 
-        int stepCount = 5;
+        int angleStep = 5;
         float breakAngle = 105;
-        int numItems = 1 + 180 / stepCount;
+        int numItems = 1 + 180 / angleStep;
 
         windAngles.Clear();
         knotSpeeds.Clear();
         for (int i = 0; i < numItems; i++)
         {
-            float windAngle = i * stepCount;
+            float windAngle = i * angleStep;
             windAngles.Add(windAngle);
 
             float speed = referenceApparentWindKnotSpeed / 2;
@@ -82,11 +82,11 @@ public class Polar : MonoBehaviour
         {
             float currentAngle = startAngle + i * deltaAngle / (iterationCount - 1);
             float knotSpeed = GetKnotSpeed(currentAngle);
-            float optimalTackAngle = knotSpeed * Mathf.Abs(Mathf.Cos(MathHelper.DegToRad(currentAngle)));
+            float velocityMadeGood = knotSpeed * Mathf.Abs(Mathf.Cos(MathHelper.DegToRad(currentAngle)));
 
-            if (optimalSpeed < optimalTackAngle)
+            if (optimalSpeed < velocityMadeGood)
             {
-                optimalSpeed = optimalTackAngle;
+                optimalSpeed = velocityMadeGood;
                 optimalAngle = currentAngle;
             }
         }
@@ -122,10 +122,10 @@ public class Polar : MonoBehaviour
         float result = float.MaxValue;
         for (int i = 0; i < knotSpeeds.Count; i++)
         {
-            float num = knotSpeeds[i];
-            if (num < result)
+            float knotSpeed = knotSpeeds[i];
+            if (knotSpeed < result)
             {
-                result = num;
+                result = knotSpeed;
             }
         }
         return result;
@@ -136,10 +136,10 @@ public class Polar : MonoBehaviour
         float result = float.MinValue;
         for (int i = 0; i < knotSpeeds.Count; i++)
         {
-            float num = knotSpeeds[i];
-            if (num > result)
+            float knotSpeed = knotSpeeds[i];
+            if (knotSpeed > result)
             {
-                result = num;
+                result = knotSpeed;
             }
         }
         return result;

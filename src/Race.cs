@@ -67,10 +67,10 @@ public class Race : MonoBehaviour
     ServiceRepository.GetService<RaceService>().raceStartedEvent -= OnRaceStarted;
     ServiceRepository.GetService<RaceService>().competitorFinishedEvent -= onCompetitorFinished;
 
-    HUD hudGameObject = FindObjectOfType(typeof(HUD)) as HUD;
-    if (hudGameObject != null)
+    HUD hud = FindObjectOfType(typeof(HUD)) as HUD;
+    if (hud != null)
     {
-      Destroy(hudGameObject.gameObject);
+      Destroy(hud.gameObject);
     }
 
     GameObject logo = GameObject.Find("LogoUIRoot");
