@@ -93,21 +93,21 @@ public class RaceReportAnimation : MonoBehaviour {
 	private void InitializeCompetitorScoreboardPosition () {
 		bestTimeAnimation.Initialize();
 
-		List<Competitor> keyList = new List<Competitor>();
+		List<Competitor> finishedCompetitors = new List<Competitor>();
 
 		Competitor player = GameManager.instance.player.competitor;
 
 		if (CompetitorDidCompleteRace(player)) {
-			keyList.Add(player);
+			finishedCompetitors.Add(player);
 		}
 
 		Competitor opponent = GameManager.instance.opponent.competitor;
 
 		if (CompetitorDidCompleteRace(opponent)) {
-			keyList.Add(opponent);
+			finishedCompetitors.Add(opponent);
 		}
 
-		List<Competitor> sortedList = new List<Competitor>(keyList);
+		List<Competitor> sortedList = new List<Competitor>(finishedCompetitors);
 		sortedList.Sort(new RaceTimeComparer(_referee));
 
 		if (!sortedList[0].Equals(player)) {

@@ -100,7 +100,7 @@ public class ShareScorePopup : MonoBehaviour {
 		PlayAppearAnimation(true);
 	}
 
-	private void HandleSkipButtonClickedEvent (MenuButton obj) {
+	private void HandleSkipButtonClickedEvent (MenuButton button) {
 		PlayAppearAnimation(false);
 	}
 

@@ -155,11 +155,11 @@ public class SoundManager : MonoBehaviour
 
     public void Update()
     {
-        float dt = Time.realtimeSinceStartup;
-        float elapsed = dt - _lastRealTimeSinceStartup;
+        float now = Time.realtimeSinceStartup;
+        float elapsed = now - _lastRealTimeSinceStartup;
         UpdateAppearSound(elapsed);
         UpdateDisappearSound(elapsed);
-        _lastRealTimeSinceStartup = dt;
+        _lastRealTimeSinceStartup = now;
     }
 
     private void UpdateAppearSound(float dt)

@@ -20,7 +20,7 @@ public class SplashScreenSelector : MonoBehaviour {
 	}
 	
 	private Texture GetBestTexture() {
-		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / Screen.height;
 		Texture bestTexture = null;
 		// Scans from widest to narrowest and keeps the last texture that is not narrower than the
 		// screen by more than the threshold. For a 1.78 screen and ratios 1.33, 1.6, 1.78 and 2.0,
@@ -44,8 +44,8 @@ public class SplashScreenSelector : MonoBehaviour {
 	
 	private class AspectRatioComparer : IComparer<Texture> {
 		public int Compare(Texture texture1, Texture texture2) {
-			float ratio1 = (float)texture1.width / (float)texture1.height;
-			float ratio2 = (float)texture2.width / (float)texture2.height;
+			float ratio1 = (float)texture1.width / texture1.height;
+			float ratio2 = (float)texture2.width / texture2.height;
 			if(ratio1 > ratio2) {
 				return 1;
 			} else if(ratio1 < ratio2) {

@@ -28,35 +28,35 @@ public class WWWCache {
     }
     
     private void SaveLocalNewEntry(string url, byte[] data) {
-        UserPreferenceService up = ServiceRepository.GetService<UserPreferenceService>();
-        var bw = UserPreferencesBinaryHelper.GetWriter(up, USER_PREF_PREFIX + url, VERSION_FORMAT);
-        bw.WriteInt(data.Length);
-        bw.WriteBytes(data);
-        bw.Save();
+        UserPreferenceService entryPreferences = ServiceRepository.GetService<UserPreferenceService>();
+        var entryWriter = UserPreferencesBinaryHelper.GetWriter(entryPreferences, USER_PREF_PREFIX + url, VERSION_FORMAT);
+        entryWriter.WriteInt(data.Length);
+        entryWriter.WriteBytes(data);
+        entryWriter.Save();
         
-        UserPreferenceService up2 = ServiceRepository.GetService<UserPreferenceService>();
-        var bw2 = UserPreferencesBinaryHelper.GetWriter(up2, USER_PREF_PREFIX + KEYS_PREFIX, VERSION_FORMAT);
-        bw2.WriteInt(_dictionnary.Count);
+        UserPreferenceService keysPreferences = ServiceRepository.GetService<UserPreferenceService>();
+        var keysWriter = UserPreferencesBinaryHelper.GetWriter(keysPreferences, USER_PREF_PREFIX + KEYS_PREFIX, VERSION_FORMAT);
+        keysWriter.WriteInt(_dictionnary.Count);
         foreach (string key in _dictionnary.Keys) {
-            bw2.WriteString(key);
+            keysWriter.WriteString(key);
         }
-        bw2.Save();
+        keysWriter.Save();
     }
     
     private void LoadDictionnary()
     {
-        UserPreferenceService up2 = ServiceRepository.GetService<UserPreferenceService>();
-        var br2 = UserPreferencesBinaryHelper.GetReader(up2, USER_PREF_PREFIX + KEYS_PREFIX, VERSION_FORMAT);
-        if (br2 != null) {
-            int length = br2.ReadInt();
+        UserPreferenceService keysPreferences = ServiceRepository.GetService<UserPreferenceService>();
+        var keysReader = UserPreferencesBinaryHelper.GetReader(keysPreferences, USER_PREF_PREFIX + KEYS_PREFIX, VERSION_FORMAT);
+        if (keysReader != null) {
+            int length = keysReader.ReadInt();
             for (int i=0 ; i<length ; i++) {
-                string key = br2.ReadString();
-                UserPreferenceService up = ServiceRepository.GetService<UserPreferenceService>();
-                var br = UserPreferencesBinaryHelper.GetReader(up, USER_PREF_PREFIX + key, VERSION_FORMAT);
-                int dataLength = br.ReadInt();
-                byte[] data2 = br.ReadBytes(dataLength); 
+                string key = keysReader.ReadString();
+                UserPreferenceService entryPreferences = ServiceRepository.GetService<UserPreferenceService>();
+                var entryReader = UserPreferencesBinaryHelper.GetReader(entryPreferences, USER_PREF_PREFIX + key, VERSION_FORMAT);
+                int dataLength = entryReader.ReadInt();
+                byte[] data = entryReader.ReadBytes(dataLength); 
                 
-                _dictionnary.Add(key, data2);
+                _dictionnary.Add(key, data);
             }
         }
     }

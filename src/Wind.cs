@@ -147,10 +147,10 @@ public class Wind : MonoBehaviour
 	
 	public void SetOptimality(float optimality)
 	{
-		float o = Mathf.Clamp01(optimality);
+		float clampedOptimality = Mathf.Clamp01(optimality);
 		for (int i=0; i<_children.Length; i++)
 		{
-			SetOptimality(_children[i].gameObject, o);
+			SetOptimality(_children[i].gameObject, clampedOptimality);
 		}
 		float particleSizeFactor = (baseSpeed > 0) ? Mathf.Clamp(_currentSpeed / baseSpeed, 1.0f, 3.0f) : 1.0f;
 		gameObject.transform.localScale = new Vector3(1.0f, 1.0f, particleSizeFactor);
