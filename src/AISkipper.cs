@@ -159,13 +159,13 @@ public class AISkipper : MonoBehaviour
 	private float GetDistanceBeforeImpact(Competitor competitor)
 	{
 		Vector2 start1 = new Vector2(transform.position.x, transform.position.z);
-		Vector2 end1 = new Vector2(transform.forward.x, transform.forward.z).normalized;
+		Vector2 direction1 = new Vector2(transform.forward.x, transform.forward.z).normalized;
 		
 		Vector2 start2 = new Vector2(competitor.transform.position.x, competitor.transform.position.z);
-		Vector2 end2 = new Vector2(competitor.transform.forward.x, competitor.transform.forward.z).normalized;
+		Vector2 direction2 = new Vector2(competitor.transform.forward.x, competitor.transform.forward.z).normalized;
 		
 		Vector2 intersect;
-		if (MathHelper.VectorsIntersect(start1, end1, start2, end2, out intersect))
+		if (MathHelper.VectorsIntersect(start1, direction1, start2, direction2, out intersect))
 		{
 			return Vector2.Distance(start1, intersect);
 		}

@@ -21,7 +21,7 @@ public class AspectRatioLock : MonoBehaviour {
 	}
 
 	void Update() {
-		float ratio = (float)_widget.mainTexture.height / (float)_widget.mainTexture.width;
+		float ratio = (float)_widget.mainTexture.height / _widget.mainTexture.width;
 		Vector3 scale = transform.localScale;
 		float scaleRatio = scale.y / scale.x;
 		if(!Mathf.Approximately(ratio, scaleRatio)) {

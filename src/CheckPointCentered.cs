@@ -35,7 +35,7 @@ public class CheckPointCentered : MonoBehaviour {
 			for(int i=0; i<_referenceMarks.Count; i++) {
 				sum += _referenceMarks[i].transform.position;
 			}
-			transform.position = offsetFromCenter + sum/(float)_referenceMarks.Count;
+			transform.position = offsetFromCenter + sum/_referenceMarks.Count;
 		}
 	}
 }

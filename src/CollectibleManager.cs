@@ -63,14 +63,14 @@ public class CollectibleManager : MonoBehaviour
 
     private void OnObjectCollected(GameObject collectorObject, Collectible collectedObject)
     {
-        Competitor bot = collectorObject.GetComponent<Competitor>();
-        if (bot == null) bot = collectorObject.GetComponentInParents<Competitor>();
+        Competitor collector = collectorObject.GetComponent<Competitor>();
+        if (collector == null) collector = collectorObject.GetComponentInParents<Competitor>();
         float amount = collectedObject.value;
 
-        _collectedObjectCount[bot] = GetCollectedObjectCount(bot) + 1;
-        _collectedAmount[bot] = GetCollectedAmount(bot) + amount;
+        _collectedObjectCount[collector] = GetCollectedObjectCount(collector) + 1;
+        _collectedAmount[collector] = GetCollectedAmount(collector) + amount;
 
-        string text = string.Format("Bonus\n{0}", TimeHelper.GetDeltaTimeString(amount)).ToUpper();
-        PlumeHelper.EmitMessagePlume(bot.gameObject, text, plumePrefab);
+        string message = string.Format("Bonus\n{0}", TimeHelper.GetDeltaTimeString(amount)).ToUpper();
+        PlumeHelper.EmitMessagePlume(collector.gameObject, message, plumePrefab);
     }
 }

@@ -84,9 +84,9 @@ public class Competitor : MonoBehaviour {
 	void FixedUpdate() {
         _idealSpeed = GetIdealSpeed();
 		var gamePlaySpeedFactor = GameManager.instance.gamePlaySpeedFactor;
-		var vc = _idealSpeed* gamePlaySpeedFactor;
-        var va = (vc - Vector3.Dot(rigidbody.velocity, rigidbody.transform.forward)) / accelerationDuration;
-        rigidbody.AddForce(transform.forward * va * rigidbody.mass);
+		var targetSpeed = _idealSpeed* gamePlaySpeedFactor;
+        var acceleration = (targetSpeed - Vector3.Dot(rigidbody.velocity, rigidbody.transform.forward)) / accelerationDuration;
+        rigidbody.AddForce(transform.forward * acceleration * rigidbody.mass);
     }
 
     float GetIdealSpeed() {

@@ -74,17 +74,17 @@ public class CompetitorScoreboard : MonoBehaviour {
 	
 	private void InitializeRoundingTimes (Race race, Competitor competitor) {
 		CompetitorData competitorData = race.referee.GetCompetitorData(competitor);
-		int lastCheckPointIndex = race.course.checkPoints.Count;
-		int lastBestTimeIndex = (lastCheckPointIndex - 1);
+		int checkPointCount = race.course.checkPoints.Count;
+		int lastCheckPointIndex = (checkPointCount - 1);
 
-		for (int i = 0; i < lastCheckPointIndex; i++) {
-			bool isLeftColumn = i < lastCheckPointIndex / 2f;
+		for (int i = 0; i < checkPointCount; i++) {
+			bool isLeftColumn = i < checkPointCount / 2f;
 			RoundingTime[] column = isLeftColumn ? leftColumn : rightColumn;
 			float? time = competitorData.GetCheckPointTime(i);
-			RoundingTime round = column[isLeftColumn ? i : i - (lastCheckPointIndex + 1) / 2];
+			RoundingTime round = column[isLeftColumn ? i : i - (checkPointCount + 1) / 2];
 			round.SetRoundingTime(i, time);
 
-			if (i == lastBestTimeIndex) {
+			if (i == lastCheckPointIndex) {
 				finalTime.time = time;
 			}
 		}

@@ -26,18 +26,18 @@ public class ConditionalActivity : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = condition.Test();
-		if (_previousTestResult != flag)
+		bool testResult = condition.Test();
+		if (_previousTestResult != testResult)
 		{
-			_previousTestResult = flag;
+			_previousTestResult = testResult;
 			SetEnabled(base.gameObject, _previousTestResult);
 		}
 	}
 
 	private void SetEnabled(GameObject targetGameObject, bool isEnabled)
 	{
-		Behaviour[] components = targetGameObject.GetComponents<Behaviour>();
-		foreach (Behaviour behaviour in components)
+		Behaviour[] behaviours = targetGameObject.GetComponents<Behaviour>();
+		foreach (Behaviour behaviour in behaviours)
 		{
 			// Skipping itself keeps this component running, so it can enable the object again
 			// later.
@@ -46,17 +46,17 @@ public class ConditionalActivity : MonoBehaviour
 				behaviour.enabled = isEnabled;
 			}
 		}
-		Collider[] components2 = targetGameObject.GetComponents<Collider>();
-		foreach (Collider collider in components2)
+		Collider[] colliders = targetGameObject.GetComponents<Collider>();
+		foreach (Collider collider in colliders)
 		{
 			collider.enabled = isEnabled;
 		}
 		if (recursive)
 		{
 			int childCount = targetGameObject.transform.GetChildCount();
-			for (int k = 0; k < childCount; k++)
+			for (int i = 0; i < childCount; i++)
 			{
-				SetEnabled(targetGameObject.transform.GetChild(k).gameObject, isEnabled);
+				SetEnabled(targetGameObject.transform.GetChild(i).gameObject, isEnabled);
 			}
 		}
 	}

@@ -30,7 +30,7 @@ public class CreditsMenu : MonoBehaviour
 	void BackToMenu(MenuButton button)
 	{
 		UnityEngine.Object.Destroy(soundNode);
-		ServiceRepository.GetService<LoadLevelService>().LoadLevelAdditive("Game Menu", (Action<string>) AutoDestroy);
+		ServiceRepository.GetService<LoadLevelService>().LoadLevelAdditive("Game Menu", AutoDestroy);
 	}
 	
 	void AutoDestroy(string levelName)

@@ -47,12 +47,12 @@ public class HUD : MonoBehaviour
 	{
 		startLabel.enabled = true;
 		
-		StartCoroutine(WaitAndEnableElement(startFinishAnimationDuration, startLabel));
+		StartCoroutine(WaitAndDisableElement(startFinishAnimationDuration, startLabel));
 	}
 	
-	IEnumerator WaitAndEnableElement(float during, MonoBehaviour elem)
+	IEnumerator WaitAndDisableElement(float delay, MonoBehaviour elem)
 	{
-		yield return new WaitForSeconds(during);
+		yield return new WaitForSeconds(delay);
 		elem.enabled = false;
 	}
 	

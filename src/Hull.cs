@@ -133,8 +133,8 @@ public class Hull : MonoBehaviour {
 	void UpdateDaggerBoard(){
 		//LIFT
 		daggerBoardApplicationPoint = transform.TransformPoint(daggerBoardRelativePosition);
-		float height = -daggerBoardApplicationPoint.y;
-		if(height > 0){
+		float depth = -daggerBoardApplicationPoint.y;
+		if(depth > 0){
 			//Only compute when in water
 
 			//We compute the derivative of (position - center of mass)

@@ -60,21 +60,21 @@ public class InGameRaceCamera : MonoBehaviour {
 
 		Vector3 lookAxis = GetLookAxis();
 
-        Quaternion lookRotationSHIFTER;
+        Quaternion headingRotation;
         if (lookAxis.z > 0)
         {
-            lookRotationSHIFTER = Quaternion.FromToRotation(Vector3.forward, lookAxis);
+            headingRotation = Quaternion.FromToRotation(Vector3.forward, lookAxis);
         }
         else if(lookAxis.x > 0)
         {
-            lookRotationSHIFTER = FORWARD_TO_RIGHT * Quaternion.FromToRotation(Vector3.right, lookAxis);
+            headingRotation = FORWARD_TO_RIGHT * Quaternion.FromToRotation(Vector3.right, lookAxis);
         }
         else
         {
-            lookRotationSHIFTER = FORWARD_TO_LEFT * Quaternion.FromToRotation(Vector3.left, lookAxis);
+            headingRotation = FORWARD_TO_LEFT * Quaternion.FromToRotation(Vector3.left, lookAxis);
         }
 
-		Quaternion lookRotation = lookRotationSHIFTER * Quaternion.Euler(targetElevation, 0f, 0f);
+		Quaternion lookRotation = headingRotation * Quaternion.Euler(targetElevation, 0f, 0f);
 
 		Vector3 displacement = lookRotation * -Vector3.forward * targetDistance;
 		Vector3 offset = lookAxis * targetOffset;
