@@ -25,9 +25,9 @@ namespace camera
 		public void Update(float dt, Transform transform, Vector3 targetPosition, Quaternion targetRotation)
 		{
 			_animation.Update(dt);
-			float num = _animation.GetValue();
-			transform.position = Vector3.Lerp(_startPosition, targetPosition, num);
-			transform.rotation = Quaternion.Slerp(_startRotation, targetRotation, num);
+			float progress = _animation.GetValue();
+			transform.position = Vector3.Lerp(_startPosition, targetPosition, progress);
+			transform.rotation = Quaternion.Slerp(_startRotation, targetRotation, progress);
 		}
 
 		public bool IsFinished()

@@ -43,21 +43,21 @@ namespace game.race {
 			var tackA = GetTack(competitorA, wind);
 			var tackB = GetTack(competitorB, wind);
 
-			Competitor competitor;
+			Competitor priorityCompetitor;
 			if (tackA == tackB) {
 				// same tacks, take leeward or ahead
 				bool leeward = true;
 				if (leeward) {
-					competitor = GetLeewardCompetitor(competitorA, competitorB, wind);
+					priorityCompetitor = GetLeewardCompetitor(competitorA, competitorB, wind);
 				} else {
-					competitor = GetAheadCompetitor(competitorA, competitorB, wind);
+					priorityCompetitor = GetAheadCompetitor(competitorA, competitorB, wind);
 				}
 			} else {
 				// different tacks, take starboard tack only
-				competitor = tackA == Tack.StarboardTack ? competitorA : competitorB;
+				priorityCompetitor = tackA == Tack.StarboardTack ? competitorA : competitorB;
 			}
 
-			if (competitor == competitorA) {
+			if (priorityCompetitor == competitorA) {
 				// no collision penalty
 				return null;
 			}

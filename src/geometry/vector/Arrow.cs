@@ -50,15 +50,15 @@ namespace geometry.vector {
 		}
 
 		public Vector2[] CreateUVs() {
-			var minX = (_minUV.x + _maxUV.x) / 2;
+			var middleX = (_minUV.x + _maxUV.x) / 2;
 			var sideMaxOffset = ((p4 - p2).magnitude / (2 * (p5 - p1).magnitude));
 			var middleOffset = 1 - (p3 - (p1 + p5)/2).magnitude / (p3 - (p2 + p4) / 2).magnitude;
 
 			return new[] {
 				new Vector2(_maxUV.x, _minUV.y),
-				new Vector2(minX + sideMaxOffset, _minUV.y + middleOffset),
-				new Vector2(minX, _maxUV.y),
-				new Vector2(minX - sideMaxOffset, _minUV.y + middleOffset),
+				new Vector2(middleX + sideMaxOffset, _minUV.y + middleOffset),
+				new Vector2(middleX, _maxUV.y),
+				new Vector2(middleX - sideMaxOffset, _minUV.y + middleOffset),
 				_minUV
 			};
 		}

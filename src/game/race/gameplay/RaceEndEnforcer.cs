@@ -58,10 +58,10 @@ namespace game.race.gameplay {
 				if (i < targetedCheckPointIndex) {
 					coveredDistance += legDistance;
 				} else if (i == targetedCheckPointIndex) {
-					var diff2 = currentCheckPoint.transform.position - competitor.stem.transform.position;
-					var legCoveredDistance = Mathf.Min(legDistance, Mathf.Abs(Vector3.Dot(diff2, diff.normalized)));
-					coveredDistance += legDistance - legCoveredDistance;
-					remainingDistance += legCoveredDistance;
+					var stemToCheckPoint = currentCheckPoint.transform.position - competitor.stem.transform.position;
+					var legRemainingDistance = Mathf.Min(legDistance, Mathf.Abs(Vector3.Dot(stemToCheckPoint, diff.normalized)));
+					coveredDistance += legDistance - legRemainingDistance;
+					remainingDistance += legRemainingDistance;
 				} else {
 					remainingDistance += legDistance;
 				}
@@ -72,7 +72,7 @@ namespace game.race.gameplay {
 		void AddIntermediateTimes(Competitor competitor, Course course, Chronometer chronometer, float remainingDistance, float coveredDistanceRatio) {
 			var currentTime = chronometer.GetCurrentTime();
 			var totalTime = currentTime * coveredDistanceRatio;
-			var time = totalTime - currentTime;
+			var remainingTime = totalTime - currentTime;
 
 			var targetedCheckPoint = competitor.targetedCheckPoint;
 			var previousLocation = competitor.stem.transform.position;
@@ -81,7 +81,7 @@ namespace game.race.gameplay {
 				var legDistance = Vector3.Distance(previousLocation, location);
 				var legTime = 0f;
 				if (!Mathf.Approximately(remainingDistance, 0)) {
-					legTime = time * legDistance / remainingDistance;
+					legTime = remainingTime * legDistance / remainingDistance;
 				}
 				chronometer.Update(legTime);
 				chronometer.SaveIntermediateTime();

@@ -50,10 +50,10 @@ namespace game.ai.behaviour.sailing {
 		private Vector3 GetHeading () {
 			Vector3 markPosition = _targetedMark.transform.position;
 			Vector3 boatPosition = _skipper.sailBoat.stemPosition;
-			Vector3 boatToMark = boatPosition - markPosition;
+			Vector3 markToBoat = boatPosition - markPosition;
 
 			bool clockwise = _targetedMarkWinding == Winding.Clockwise;
-			Vector3 rotatedVector = Vector3.Cross (boatToMark, _targetedMark.transform.up).normalized;
+			Vector3 rotatedVector = Vector3.Cross (markToBoat, _targetedMark.transform.up).normalized;
 			rotatedVector = clockwise ? -rotatedVector : rotatedVector;
 
 			Vector3 expectedPosition = markPosition + rotatedVector * _targetDistanceToMarkCenter;

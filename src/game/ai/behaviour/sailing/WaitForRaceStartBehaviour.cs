@@ -56,10 +56,10 @@ public class WaitForRaceStartBehaviour : AIBehaviour {
 			Vector3 centerOfLine = (_leftMarkTransform.position + _rightMarkTransform.position) / 2;
 			Vector3 normalOfLine = -_leftMarkTransform.forward;
 			Vector3 targetPosition = centerOfLine + normalOfLine * _waitDistance;
-			Vector3 perpendicularLine = _rightMarkTransform.position - centerOfLine;
+			Vector3 centerToRightMark = _rightMarkTransform.position - centerOfLine;
 
 			DebugHelper.color = Color.cyan;
-			DebugHelper.DrawLine (targetPosition - perpendicularLine * 1.5f, targetPosition + perpendicularLine * 1.5f);
+			DebugHelper.DrawLine (targetPosition - centerToRightMark * 1.5f, targetPosition + centerToRightMark * 1.5f);
 
 			Vector3 lineToBoat = _sailBoat.stemPosition - centerOfLine;
 			bool reachedTarget = Vector3.Dot (lineToBoat, normalOfLine) <= _waitDistance;

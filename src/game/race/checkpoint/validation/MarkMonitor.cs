@@ -42,19 +42,18 @@ namespace game.race.checkpoint.validation
       var q2 = _quadrants [2];
       var q3 = _quadrants [3];
 
-      var newQ2 = quadrant;
       var isFullForwardTurnAroundMark = (q1 == Quadrant.Q4) && (q2 == Quadrant.Q3) && (q3 == Quadrant.Q2);
       var isFullBackwardTurnAroundMark = (q1 == Quadrant.Q1) && (q2 == Quadrant.Q2) && (q3 == Quadrant.Q3);
 
-      if (q3 != newQ2)
+      if (q3 != quadrant)
       {
-        var partialForwardTurnArround = isFullForwardTurnAroundMark && newQ2 == Quadrant.Q3;
-        var partialBackwardTurnAroundMark = isFullBackwardTurnAroundMark && newQ2 == Quadrant.Q2;
+        var partialForwardTurnArround = isFullForwardTurnAroundMark && quadrant == Quadrant.Q3;
+        var partialBackwardTurnAroundMark = isFullBackwardTurnAroundMark && quadrant == Quadrant.Q2;
 
         var isPartialTurnAroundMark = partialBackwardTurnAroundMark || partialForwardTurnArround;
         if (!isPartialTurnAroundMark)
         {
-          PushNewQuadrant(newQ2);
+          PushNewQuadrant(quadrant);
         }
       }
     }

@@ -27,9 +27,9 @@ public class SmartTurnAroundMarkBehaviour : AIBehaviour {
 			var behaviours = new List<AIBehaviour> ();
 		behaviours.Add (new ConditionalBehaviour (BadOrientation, new RollAwayMark (skipper, targetedMark)));
 		behaviours.Add (new ConditionalBehaviour (GoodOrientation, new TurnAroundMarkBehaviour (skipper, targetedMark, targetedCheckPoint)));
-		AIBehaviour notTheRightCheckPoint = new BehaviourSequence (behaviours, -1);
+		AIBehaviour turnAroundSequence = new BehaviourSequence (behaviours, BehaviourSequence.LoopForever);
 
-		_behaviour = new ConditionalBehaviour (CheckpointChanged, notTheRightCheckPoint);
+		_behaviour = new ConditionalBehaviour (IsCheckPointStillTargeted, turnAroundSequence);
 	}
 
 	public bool Update () {
@@ -38,14 +38,14 @@ public class SmartTurnAroundMarkBehaviour : AIBehaviour {
 		_goodOrientation = true;
 
 		if (!markWinding.Equals (Winding.Both)) {
-				Vector3 markToBoat = _targetedMark.transform.position - _skipper.sailBoat.stemPosition;
+				Vector3 boatToMark = _targetedMark.transform.position - _skipper.sailBoat.stemPosition;
 
 				// If the boat is too close to the mark, checks that the boat speed direction is correct
-				if (markToBoat.magnitude < 2 * _skipper.skills.maneuveringDistance) {
-					Vector3 speed = _sailBoat.transform.right.normalized;
-					Vector3 initialTacking = markWinding.Equals (Winding.Clockwise) ? speed : -speed;
-					Vector3 markToBoatDir = markToBoat.normalized;
-					_goodOrientation &= Vector3.Dot (initialTacking, markToBoatDir) >= -0.5f || Vector3.Dot (markToBoatDir, _sailBoat.transform.forward) >= 0f;
+				if (boatToMark.magnitude < 2 * _skipper.skills.maneuveringDistance) {
+					Vector3 boatRight = _sailBoat.transform.right.normalized;
+					Vector3 initialTacking = markWinding.Equals (Winding.Clockwise) ? boatRight : -boatRight;
+					Vector3 boatToMarkDir = boatToMark.normalized;
+					_goodOrientation &= Vector3.Dot (initialTacking, boatToMarkDir) >= -0.5f || Vector3.Dot (boatToMarkDir, _sailBoat.transform.forward) >= 0f;
 				}
 			}
 
@@ -64,7 +64,7 @@ public class SmartTurnAroundMarkBehaviour : AIBehaviour {
 			return _goodOrientation;
 		}
 
-		private bool CheckpointChanged () {
+		private bool IsCheckPointStillTargeted () {
 		return _targetedCheckPoint == _skipper.competitor.targetedCheckPoint;
 	}
 }

@@ -85,8 +85,8 @@ public class ValidateLineBehaviour : AIBehaviour {
 			Vector3 lineDirection = _line.rightMark.transform.position - _line.leftMark.transform.position;
 			_normalToLine = Vector3.Cross (lineDirection, _line.transform.up);
 
-			Vector3 leftMarkToBoat = _line.rightMark.transform.position - _skipper.transform.position;
-			_isGoodSideOfTheLine = Vector3.Dot (_normalToLine, leftMarkToBoat) >= 0;
+			Vector3 boatToRightMark = _line.rightMark.transform.position - _skipper.transform.position;
+			_isGoodSideOfTheLine = Vector3.Dot (_normalToLine, boatToRightMark) >= 0;
 		}
 
 		public void UpdateHeading () {
