@@ -169,7 +169,7 @@ public class LeaderboardMenu : MonoBehaviour, NetworkScoreServiceListener
         UILabel score = playerLine.Find("Score").GetComponent<UILabel>();
         position.text = "# " + playerRank;
         name.text = "YOU";
-        var playerScore = _isGlobalLeaderboard ? ServiceRepository.GetService<ScoreService>().LoadGlobalScore() : ServiceRepository.GetService<ScoreService>().LoadScore(_raceId); ;
+        var playerScore = _isGlobalLeaderboard ? ServiceRepository.GetService<ScoreService>().LoadGlobalScore() : ServiceRepository.GetService<ScoreService>().LoadScore(_raceId);
         score.text = utils.TimeHelper.GetChronometerFormatedTime(playerScore);
         _playerLineLocalPosition.y = -grid.cellHeight * Mathf.Clamp(playerRank - 1, 0, _maxEntryCount);
         playerLine.localPosition = _playerLineLocalPosition;

@@ -19,8 +19,8 @@ public class MenuButtonManager : MonoBehaviour
 		_buttons = GetComponentsInChildren<MenuButton>();
 		for (int i = 0; i < _buttons.Length; i++)
 		{
-			_buttons[i].clickedEvent += new System.Action<MenuButton>(OnButtonClicked);
-			_buttons[i].clickedAndAnimatedEvent += new System.Action<MenuButton>(OnButtonClickedAndAnimated);
+			_buttons[i].clickedEvent += OnButtonClicked;
+			_buttons[i].clickedAndAnimatedEvent += OnButtonClickedAndAnimated;
 		}
 		_originalButtonStates = new ForceDisabledButtonState[_buttons.Length];
 	}
@@ -30,8 +30,8 @@ public class MenuButtonManager : MonoBehaviour
 	{
 		for (int i = 0; i < _buttons.Length; i++)
 		{
-			_buttons[i].clickedEvent -= new System.Action<MenuButton>(OnButtonClicked);
-			_buttons[i].clickedAndAnimatedEvent -= new System.Action<MenuButton>(OnButtonClickedAndAnimated);
+			_buttons[i].clickedEvent -= OnButtonClicked;
+			_buttons[i].clickedAndAnimatedEvent -= OnButtonClickedAndAnimated;
 		}
 	}	
 		
